@@ -1,0 +1,30 @@
+using UnityEngine;
+
+#if USE_LOG
+using UnityEngine;
+#else
+using UnityEngine.Assertions;
+#endif
+
+namespace Ire
+{
+public class Affect_Invincible : Affect
+{
+public Affect_Invincible()
+{
+}
+
+public override void Init(MoveController creator, MoveController target, ActionType action_type, SDataAffect affect_data, Vector3 attack_dir)
+{
+	base.Init(creator, target, action_type, affect_data, attack_dir);
+
+	GameCore.Assert( affect_data.NumDot == 1, "affect_data.NumDot == 1" );
+}
+
+protected override void Act()
+{
+	target.Invincible( affectData.HoldTime );
+}
+
+} // Affect_Invincible
+} // Ire
