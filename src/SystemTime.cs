@@ -3,6 +3,7 @@
 
 public static class SystemTime {
 	private static double _timeAtLaunch = time;
+	static SystemTime() {} // runs the initialiser before the first use; else the first timeSinceLaunch was negative
 	public static double time {
 		get {
 			long ticks;

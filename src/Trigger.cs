@@ -112,7 +112,7 @@ namespace Ire
                     {
                         binding.component.GetType().InvokeMember(
                             binding.method, //function name
-                            BindingFlags.Public |
+                            BindingFlags.Public | BindingFlags.Instance |
                             BindingFlags.InvokeMethod,
                             null, 
                             binding.component,  //self 

@@ -1,0 +1,10 @@
+namespace Ire
+{
+	public enum BodyParts
+	{
+		None,
+		Head,
+		Chest,
+		Tail,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Ire
+{
+	public enum Command
+	{
+		None = 0,
+		Run,
+		Attack,
+		Skill,
+		Dodge,
+		Guard,
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace Ire
+{
+	/// <summary>
+	/// Inspector pair of a Trigger: the public method named here is called on the component by
+	/// reflection when the trigger fires.
+	/// </summary>
+	[Serializable]
+	public class ComponentBinding
+	{
+		public Component component;
+		public string method = string.Empty;
+	}
+}

@@ -1,0 +1,10 @@
+namespace Ire
+{
+	public enum DestructionType
+	{
+		None,
+		Cut,
+		Blast,
+		Slash,
+	}
+}

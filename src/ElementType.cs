@@ -1,0 +1,12 @@
+namespace Ire
+{
+	public enum ElementType
+	{
+		None,
+		Fire,
+		Ice,
+		Thunder,
+		Dark,
+		Holy,
+	}
+}

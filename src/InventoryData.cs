@@ -1,0 +1,11 @@
+namespace Ire
+{
+	/// <summary>
+	/// One inventory entry: the item index of the item table and how many are held.
+	/// </summary>
+	public class InventoryData
+	{
+		public int item_index;
+		public int count;
+	}
+}

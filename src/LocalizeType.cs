@@ -1,0 +1,8 @@
+namespace Ire
+{
+	public enum LocalizeType
+	{
+		Contents,
+		Name,
+	}
+}

@@ -1,0 +1,160 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Ire
+{
+	/// <summary>
+	/// Owner of a group of spawners (its children). The spawners report combat, damage, deaths,
+	/// suicides and ends here. A key mother is one of the quest's goals: once every spawner of
+	/// the group has ended, GameMgr is told KeyMotherDie and then KeyMotherEnd.
+	/// Tribe is the tribe of the group's monsters (set by the spawners from the monster data).
+	/// </summary>
+	public class Mother : MonoBehaviour
+	{
+		public bool is_key = false;
+
+		Tribe tribe;
+		public Tribe Tribe { get { return tribe; } set { tribe = value; } }
+
+		List<Spawner> spawners = null;
+		HashSet<Spawner> died = new HashSet<Spawner>();
+		HashSet<Spawner> ended = new HashSet<Spawner>();
+		bool inCombat = false;
+		bool isEnd = false;
+		bool registered = false;
+		float remainHp = 1.0f;
+
+		public float RemainHp { get { return remainHp; } }
+		public bool IsEnd { get { return isEnd; } }
+
+		/// The group's spawners, gathered on first use (spawners may report during GameMgr's
+		/// Awake, before this object's own Awake).
+		public List<Spawner> Spawners
+		{
+			get
+			{
+				if (spawners == null)
+				{
+					spawners = new List<Spawner>(GetComponentsInChildren<Spawner>(true));
+				}
+				return spawners;
+			}
+		}
+
+		GameMgr GM
+		{
+			get { return Util.GetGameManager(); }
+		}
+
+		void Start()
+		{
+			// A group with no spawner left for this quest level is no goal.
+			Spawners.RemoveAll(s => s == null);
+			if (is_key && Spawners.Count > 0)
+			{
+				GM.RegisterKeyMother(this);
+				registered = true;
+			}
+		}
+
+		public void RemoveUnusedSpawner(Spawner spawner)
+		{
+			Spawners.Remove(spawner);
+		}
+
+		/// The first spawner to fight brings the rest of the group that is already out (idle,
+		/// waiting or patrolling) into the fight.
+		public void StartCombat()
+		{
+			if (inCombat)
+			{
+				return;
+			}
+			inCombat = true;
+			GameCore.LogDebug(this, "StartCombat");
+
+			foreach (Spawner s in Spawners.ToArray())
+			{
+				MonsterBaseSpawner msp = s as MonsterBaseSpawner;
+				if (msp == null)
+				{
+					continue;
+				}
+				Spawner.State state = msp.GetState();
+				if (state == Spawner.State.Idle || state == Spawner.State.Wait || state == Spawner.State.Patrol)
+				{
+					msp.OnAttack();
+				}
+			}
+		}
+
+		public void Hit(float remainHp)
+		{
+			this.remainHp = remainHp;
+		}
+
+		/// A monster of the group killed itself: the others that are still out play the
+		/// player-success reaction.
+		public void SuicideSpawner(Spawner spawner)
+		{
+			GameCore.LogDebug(this, "SuicideSpawner " + spawner.name);
+			foreach (Spawner s in Spawners.ToArray())
+			{
+				if (s != null && s != spawner)
+				{
+					s.OnSuicide();
+				}
+			}
+		}
+
+		/// A boss of the group calls for help: every spawner of the group spawns at the point
+		/// (or, if already out, joins the fight).
+		public void PlaySummon(Vector3 pos)
+		{
+			GameCore.LogDebug(this, "PlaySummon at " + pos);
+			foreach (Spawner s in Spawners.ToArray())
+			{
+				if (s != null && !ended.Contains(s))
+				{
+					s.OnSummon(pos, "OnEncounter");
+				}
+			}
+		}
+
+		public void DieSpawner(Spawner spawner)
+		{
+			if (died.Add(spawner))
+			{
+				GameCore.LogDebug(this, "DieSpawner " + spawner.name + " (" + died.Count + "/" + Spawners.Count + ")");
+			}
+		}
+
+		public void EndSpawner(Spawner spawner)
+		{
+			if (!ended.Add(spawner) || isEnd)
+			{
+				return;
+			}
+			GameCore.LogDebug(this, "EndSpawner " + spawner.name + " (" + ended.Count + "/" + Spawners.Count + ")");
+
+			// Spawners that removed themselves for this quest level are no longer waited for.
+			Spawners.RemoveAll(s => s == null);
+			foreach (Spawner s in Spawners)
+			{
+				if (!ended.Contains(s))
+				{
+					return;
+				}
+			}
+
+			isEnd = true;
+			GameCore.LogDebug(this, "all spawners ended");
+			if (registered)
+			{
+				GameMgr gm = GM;
+				gm.KeyMotherDie(this);
+				gm.KeyMotherEnd();
+			}
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Ire
+{
+	/// <summary>
+	/// The object a picker shows in place of a companion that has not been picked yet; it knows
+	/// the spawner of that companion.
+	/// </summary>
+	public class PickerSpawnedController : MonoBehaviour
+	{
+		private Spawner spawner;
+
+		public Spawner Spawner { get { return spawner; } set { spawner = value; } }
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Ire
+{
+	[Serializable]
+	public class SDataComboAttack
+	{
+		public int Index;
+	}
+}

@@ -1,0 +1,6 @@
+namespace Ire
+{
+	public class SDataMonsterActionMgr : SDataActionMgr
+	{
+	}
+}

@@ -1,0 +1,12 @@
+namespace Ire
+{
+	public enum SkillType
+	{
+		None,
+		AddAttack,
+		AddDefense,
+		AddCritical,
+		AddGroggyPower,
+		AddHP,
+	}
+}

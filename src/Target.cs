@@ -1,0 +1,9 @@
+namespace Ire
+{
+	public enum Target
+	{
+		ToNone,
+		ToMe,
+		ToEnemy,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Ire
+{
+	public enum TeamType
+	{
+		Red,
+		Blue,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Ire
+{
+	public enum Tribe
+	{
+		None,
+		Human,
+		Beast,
+		Undead,
+		Dragon,
+		Nightmare,
+	}
+}
