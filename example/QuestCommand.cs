@@ -25,6 +25,7 @@ public static class QuestCommand
 		public QuestCompanionSpawner Companion;
 		public CorruptSpawner Rival;
 		public UnlimitedMonsterSpawner WaveSpawner;
+		public ObjectSpawner Barrel;
 		public DoorController Door;
 		public CrackTombstoneController Tombstone;
 		public Transform TipPoint, RespawnPoint, DeathPoint, Destination;
@@ -32,6 +33,8 @@ public static class QuestCommand
 	}
 
 	public static QuestScene Scene;
+	// called by the builder before the scene wakes up (tests change inspector values here)
+	public static Action<QuestScene> Adjust;
 	static List<GameObject> roots = new List<GameObject>();
 	static GameObject prefabs;
 
@@ -49,21 +52,21 @@ public static class QuestCommand
 		PlayAll();
 	}
 
-	/// <summary>
-	/// A fresh world: settings and data, placeholder prefabs, the chosen difficulty, the scenes registered
-	/// (the quest as build index 0, the HUD as 1).
-	/// </summary>
+	// A fresh world: settings and data, placeholder prefabs, the chosen difficulty, the scenes registered
+	// (the quest as build index 0, the HUD as 1).
 	public static void Setup(int level)
 	{
 		EngineLoop.Reset();
 		Pools.Destroy();
+		Adjust = null;
+		reviveIn = -1;
 		UnityEngine.Random.InitState(7);
 		Host.Setup();
 		Prefabs.Register();
 		Transform parry = ((GameObject)Resources.Load("Particle/Parry_Success_01")).transform;
 		Resources.Register("Monster/Knight", Prefabs.Character<ActorController>("Knight", "Knight", TeamType.Blue, "Untagged", new Transform[] { parry }));
 		// inspector values of the prefabs: each monster's tribe, a hero stronger than one goblin, a dragon that
-		// summons help
+		// calls for help as it enters
 		foreach (SDataMonster m in SystemDataMgr.Instance.MonsterMgr.dataList.Values)
 		{
 			MonsterController mc = ((GameObject)Resources.Load("Monster/" + m.Resource)).GetComponent<MonsterController>();
@@ -80,8 +83,7 @@ public static class QuestCommand
 			hero.GetComponent<PlayerController>().baseAbility.DefensePower = 300f;
 		}
 		BossController dragon = ((GameObject)Resources.Load("Monster/Dragon")).GetComponent<BossController>();
-		dragon.attackStates = new string[] { "Summon", "Attack" };
-		dragon.mecanimEventData.Add(dragon.GetComponentInChildren<Animator>(true).runtimeAnimatorController, "Base Layer.Summon", 0.5f, "Summon", "");
+		dragon.mecanimEventData.Add(dragon.GetComponentInChildren<Animator>(true).runtimeAnimatorController, "Base Layer.Encounter", 0.5f, "Summon", "");
 		KeepPrefabs();
 		GameCore.IsInitialized = true;
 		GameMgr.curQuestIndex = 1;
@@ -168,12 +170,10 @@ public static class QuestCommand
 		return Child(parent, name, local).AddComponent<T>();
 	}
 
-	/// <summary>
-	/// The quest scene (build index 0), laid out along +z: start, tip, respawn point, goblin group (key), treasure
-	/// box, tombstone picker, allies, rival picker, seal stone, wave spawner, door, boss group (key) and the goal;
-	/// a death zone off the east edge. Objects are made inactive, wired like the inspector would, then woken in
-	/// order with GameMgr last.
-	/// </summary>
+	// The quest scene (build index 0), laid out along +z: start, tip, respawn point, goblin group (key), treasure
+	// box, tombstone picker, allies, rival picker, seal stone, wave spawner, door, boss group (key) and the goal;
+	// a death zone off the east edge. Objects are made inactive, wired like the inspector would, then woken in
+	// order with GameMgr last.
 	public static void BuildQuest()
 	{
 		roots.Clear();
@@ -288,6 +288,9 @@ public static class QuestCommand
 		barrel.prefab = Prefabs.Breakable<BreakableController>("Barrel");
 		barrel.prefab.transform.parent = prefabs.transform;
 		barrel.prefab.SetActive(true);
+		Scene.Barrel = barrel;
+		Trigger stoneZone = Zone(Child(stones, "Zone", new Vector3(0f, 0f, 3f)), 4f);
+		stoneZone.InTrigger = new ComponentBinding[] { Bind(barrel, "Spawn"), Bind(stoneZone, "End") };
 
 		// a skeleton each time the player enters the zone, for as long as the quest plays
 		GameObject wave = Root("Mother_Wave", new Vector3(0f, 0f, 56f));
@@ -321,7 +324,7 @@ public static class QuestCommand
 		Scene.BossSpawner.monster_index = new int[] { 2001, 2002, 2003, 2004 };
 		Scene.BossSpawner.SetBossDropData(new DropData[] { new DropData { index = 55001, count = 1 } }, null, null);
 		Scene.BossZone = Zone(Child(boss, "Zone", Vector3.zero), 6f);
-		Scene.BossZone.InTrigger = new ComponentBinding[] { Bind(Scene.BossSpawner, "OnAttack"), Bind(Scene.BossZone, "End") };
+		Scene.BossZone.InTrigger = new ComponentBinding[] { Bind(Scene.BossSpawner, "OnEncounter"), Bind(Scene.BossZone, "End") };
 
 		Scene.Destination = Root("Goal", new Vector3(0f, 0f, 100f)).transform;
 		GameObject death = Root("DeathZone", new Vector3(26f, 0f, 20f));
@@ -362,6 +365,10 @@ public static class QuestCommand
 		gm.startCutSceneIndex = 0;
 		gm.endCutSceneIndex = 2;
 
+		if (Adjust != null)
+		{
+			Adjust(Scene);
+		}
 		foreach (GameObject go in roots)
 		{
 			if (go != prefabs)
@@ -375,7 +382,7 @@ public static class QuestCommand
 
 	static int reviveIn = -1;
 
-	/// <summary>Runs frames; a revive the game asked for is pressed one second later.</summary>
+	// Runs frames; a revive the game asked for is pressed one second later.
 	public static void Step(int frames)
 	{
 		for (int i = 0; i < frames; i++)
@@ -386,7 +393,6 @@ public static class QuestCommand
 				Say("press revive");
 				Scene.Gm.MovePlayerSpanwerToRespawnPoint();
 				Scene.Gm.RevivePlayer();
-				Console.WriteLine("DBG revived at " + LocalPlayer.CachedTransform.position + " spawner " + Scene.PlayerSpawner.transform.position);
 			}
 		}
 	}
@@ -396,7 +402,7 @@ public static class QuestCommand
 		get { return Scene.Gm.LocalPlayer; }
 	}
 
-	/// <summary>Walks the player to the point at 6 units a second (one frame at a time).</summary>
+	// Walks the player to the point at 6 units a second (one frame at a time).
 	public static void WalkTo(Vector3 target)
 	{
 		Transform t = LocalPlayer.CachedTransform;
@@ -404,7 +410,7 @@ public static class QuestCommand
 		{
 			Vector3 to = target - t.position;
 			to.y = 0f;
-			if (to.magnitude < 0.2f)
+			if (to.magnitude < 0.2f || !LocalPlayer.HP.IsAlive)
 			{
 				break;
 			}
@@ -414,14 +420,14 @@ public static class QuestCommand
 		}
 	}
 
-	/// <summary>Plays the attack state on the player's animator and lets it run, so its events fire the action.</summary>
+	// Plays the attack state on the player's animator and lets it run, so its events fire the action.
 	public static void Attack()
 	{
 		LocalPlayer.CharacterAnimation.animator.Play("Base Layer.Attack", 0);
 		Step(40);
 	}
 
-	/// <summary>Fights the living enemies in the list: walks up to each and attacks until it is dead.</summary>
+	// Fights the living enemies in the list: walks up to each and attacks until it is dead.
 	public static void Fight(Func<MonsterController, bool> which)
 	{
 		for (int round = 0; round < 200; round++)
@@ -447,7 +453,6 @@ public static class QuestCommand
 			}
 			LocalPlayer.CachedTransform.forward = (target.CachedTransform.position - LocalPlayer.CachedTransform.position).normalized;
 			Attack();
-			Console.WriteLine("DBG target " + target.name + " hp " + target.HP.health + " player hp " + LocalPlayer.HP.health + " dist " + Vector3.Distance(target.CachedTransform.position, LocalPlayer.CachedTransform.position));
 		}
 	}
 
@@ -457,7 +462,21 @@ public static class QuestCommand
 		Say(what + ": process " + gm.CurProcess + ", play time " + gm.PlayTime.ToString("0.00") + "s, enemies " + gm.Enemies.Count + ", key mothers " + gm.Key_Mothers.Count);
 	}
 
-	public static void PlayAll()
+	static void PickUpDrops()
+	{
+		foreach (DropItem di in UnityEngine.Object.FindObjectsOfType<DropItem>())
+		{
+			WalkTo(di.transform.position);
+		}
+	}
+
+	static bool Of(MonsterController mc, Mother mother)
+	{
+		return mc.Spawner != null && mc.Spawner.GetComponentInParent<Mother>() == mother;
+	}
+
+	// The game's events a HUD would show, printed; a revive request is answered by pressing revive.
+	public static void Watch()
 	{
 		GameMgr gm = Scene.Gm;
 		gm.OnEventSuccessQuest += pos => Say("success event, key enemy at " + pos);
@@ -465,86 +484,182 @@ public static class QuestCommand
 		gm.OnEventReviveRequest += () =>
 		{
 			Say("revive requested");
-			Console.WriteLine("DBG died at " + LocalPlayer.CachedTransform.position);
 			reviveIn = 30;
 		};
+		gm.OnEventReviveComplete += () => Say("revived at " + LocalPlayer.CachedTransform.position);
+	}
+
+	public static void Begin()
+	{
+		Watch();
 		Step(2);
 		Show("quest started");
-
+		Say("player " + LocalPlayer.name + " level " + LocalPlayer.Level + " at " + LocalPlayer.CachedTransform.position + ", " + Player.Instance.InvenMgr.GetEquippedItems().Count + " items equipped, music " + AudioController.GetCurrentMusic().audioID);
 		Say("press start");
-		gm.OnStartPlay();
+		Scene.Gm.OnStartPlay();
 		Step(30);
 		Show("after 1 s");
+	}
 
+	public static void PauseAndResume()
+	{
 		Say("pause");
-		gm.Pause();
+		Scene.Gm.Pause();
 		Step(30);
 		Show("paused 1 s (timeScale " + Time.timeScale + ")");
 		Say("resume");
-		gm.Resume();
+		Scene.Gm.Resume();
 		Step(1);
+		Show("resumed");
+	}
 
+	public static void Goblins()
+	{
 		Say("walk past the tip and the respawn point");
 		WalkTo(Scene.RespawnPoint.position + new Vector3(0f, 0f, 1f));
 		Say("walk into the goblins' zone");
-		WalkTo(Scene.Goblins.transform.position);
-		Step(10);
-		Show("goblins out");
+		WalkTo(Scene.Goblins.transform.position + new Vector3(0f, 0f, -3.5f));
+		int seen = 0;
+		for (int i = 0; i < 12; i++)
+		{
+			LocalPlayer.CachedTransform.position += new Vector3(0f, 0f, 0.2f);
+			Step(1);
+			if (Scene.Gm.Enemies.Count != seen)
+			{
+				seen = Scene.Gm.Enemies.Count;
+				Say("frame " + Time.frameCount + ": " + seen + " goblin(s) out");
+			}
+		}
+		Step(20);
+		Say("ask for the way while the goblins target the player");
+		Scene.Gm.ShowMeTheWay(Scene.Destination);
 		Say("fight the goblins");
-		Fight(mc => mc.Spawner != null && mc.Spawner.transform.parent == Scene.Goblins.transform);
+		Fight(mc => Of(mc, Scene.Goblins));
 		Step(60);
 		Show("goblins cleared");
 		Say("pick up the goblins' drops");
-		foreach (DropItem di in UnityEngine.Object.FindObjectsOfType<DropItem>())
-		{
-			WalkTo(di.transform.position);
-		}
+		PickUpDrops();
+	}
 
+	public static void BoxAndAllies()
+	{
 		Say("open the treasure box");
 		WalkTo(Scene.BoxZone.transform.position);
 		Step(2);
-		foreach (DropItem di in UnityEngine.Object.FindObjectsOfType<DropItem>())
-		{
-			WalkTo(di.transform.position);
-		}
+		PickUpDrops();
 		Say("pick the companion at the tombstone");
 		WalkTo(Scene.PickerZone.transform.position);
 		Step(5);
 		Say("walk past the allies");
 		WalkTo(Scene.AllyZone.transform.position);
 		Step(5);
+		foreach (MonsterController mc in UnityEngine.Object.FindObjectsOfType<MonsterController>())
+		{
+			if (mc.TeamType == TeamType.Blue)
+			{
+				Say("ally " + mc.name + " (" + mc.GetType().Name + ", spawned by " + mc.Spawner.GetType().Name + "), team " + mc.TeamType);
+			}
+		}
+		Say("meet the rival behind the picker");
+		WalkTo(Scene.RivalZone.transform.position);
+		Step(5);
+		foreach (MonsterController mc in Scene.Gm.Enemies)
+		{
+			if (mc.Spawner == Scene.Rival)
+			{
+				Say("rival " + mc.name + " team " + mc.TeamType + ", mother tribe " + Scene.Rivals.Tribe);
+			}
+		}
+		Fight(mc => mc.Spawner == Scene.Rival);
+		Step(60);
+		Say("walk by the stones");
+		WalkTo(Scene.Barrel.transform.position);
+		Step(2);
+		Say("the seal stone spawner is gone: " + (Scene.Stones.GetComponentInChildren<SealStoneSpawner>() == null) + ", barrel out: " + (GameObject.Find("Barrel(Clone)") != null));
+	}
 
+	public static void CutScenes()
+	{
+		GameMgr gm = Scene.Gm;
+		GameObject flock = UnityEngine.Object.FindObjectOfType<FlockController>().gameObject;
 		Say("watch the middle cut scene");
 		gm.StartCutScene(1, () => Say("cut scene receiver called"));
+		Say("during the cut scene: suspended " + gm.IsSuspend + ", flock active " + flock.activeSelf);
 		Say("ask for another cut scene while it plays: " + gm.StartCutScene(2, null));
 		Step(70);
+		Say("after it: flock active " + flock.activeSelf + ", middle scene kept " + (Scene.CutScenes[1] != null));
 		Say("start the opening cut scene and skip it");
 		gm.StartCutScene(0, null);
 		Step(5);
 		gm.SkipCutScene();
 		Step(2);
+		Say("opening scene destroyed " + (Scene.CutScenes[0] == null) + "; cut scene index 3 accepted: " + gm.StartCutScene(3, null));
+	}
 
+	public static void DeathAndRevive()
+	{
 		Say("fall into the death zone");
 		WalkTo(Scene.DeathPoint.position);
-		Step(60);
-		Show("revived");
+		Step(90);
+		Show("after the revive");
+	}
 
-		Say("walk through the door");
+	public static void DoorAndWave()
+	{
+		Say("walk through the skeletons' zone twice");
+		WalkTo(Scene.WaveZone.transform.position);
+		WalkTo(Scene.WaveZone.transform.position + new Vector3(0f, 0f, -4f));
+		WalkTo(Scene.WaveZone.transform.position);
+		Step(5);
+		Say(Scene.Gm.Enemies.Count + " skeleton(s) out");
+		Fight(mc => Of(mc, Scene.Wave));
+		Say("walk up to the door");
 		WalkTo(Scene.DoorZone.transform.position);
 		Step(2);
+		Say("door open: " + !Scene.Door.GetComponent<Collider>().enabled);
+		WalkTo(Scene.Boss.transform.position + new Vector3(0f, 0f, -6f));
+		Step(2);
+		Say("door open behind the player: " + !Scene.Door.GetComponent<Collider>().enabled);
+		Scene.Door.Reset();
+	}
+
+	public static void Boss()
+	{
+		Say("walk into the boss's zone");
 		WalkTo(Scene.Boss.transform.position);
 		Step(10);
 		Show("boss out");
-		MonsterController dragon = Scene.BossSpawner.GetComponentInChildren<MonsterController>(true);
 		Say("fight the boss group");
-		Fight(mc => mc.Spawner != null && mc.Spawner.transform.parent == Scene.Boss.transform);
-		Step(30);
-		Show("boss down");
+		for (int i = 0; i < 10 && Scene.Boss.IsEnd == false; i++)
+		{
+			Fight(mc => Of(mc, Scene.Boss));
+			Step(10);
+		}
+		Show("boss group done");
 		Step(60);
-		Show("quest done");
+		Show("1 s later");
+		QuestRecorder r = Scene.Gm.Recorder;
+		Say("record: " + r.PlaySecond.ToString("0.00") + " s, deaths " + r.DieCount + ", revives " + r.ReviveCount + ", items picked " + r.PickedItems.Count + ", boxes opened " + r.OpenBoxCount);
+	}
+
+	public static void Exit()
+	{
 		Say("exit the quest (next quest)");
-		gm.ExitQuest();
+		Scene.Gm.ExitQuest();
 		Step(1);
-		Say("next quest index " + GameMgr.curQuestIndex + ", quest " + Scene.Gm.questIndex + " loaded");
+		Say("next quest index " + GameMgr.curQuestIndex + ", quest " + Scene.Gm.questIndex + " loaded, process " + Scene.Gm.CurProcess);
+	}
+
+	public static void PlayAll()
+	{
+		Begin();
+		PauseAndResume();
+		Goblins();
+		BoxAndAllies();
+		CutScenes();
+		DeathAndRevive();
+		DoorAndWave();
+		Boss();
+		Exit();
 	}
 }

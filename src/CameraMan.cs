@@ -2,11 +2,9 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// The main camera's operator: shakes for nearby impacts and zooms in for attack moments.
-	/// Shake jolts the camera for a moment, a nearer source (smaller distance) harder. ZoomIn
-	/// narrows the field of view at the given speed for a time; ZoomOut brings it back.
-	/// </summary>
+	// The main camera's operator: shakes for nearby impacts and zooms in for attack moments.
+	// Shake jolts the camera for a moment, a nearer source (smaller distance) harder. ZoomIn
+	// narrows the field of view at the given speed for a time; ZoomOut brings it back.
 	public class CameraMan : MonoBehaviour
 	{
 		public float shakeTime = 0.3f;

@@ -3,12 +3,10 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// Dresses a character model with its gear: the weapon goes onto the weapon bones
-	/// ("Weapon_R", and "Weapon_L" where the model has one), every armour part under the model
-	/// root, each piece named "Type_Index" after its item. Indices of 0 are empty slots.
-	/// Despawn removes the pieces it made.
-	/// </summary>
+	// Dresses a character model with its gear: the weapon goes onto the weapon bones
+	// ("Weapon_R", and "Weapon_L" where the model has one), every armour part under the model
+	// root, each piece named "Type_Index" after its item. Indices of 0 are empty slots.
+	// Despawn removes the pieces it made.
 	public class CombineCharacter
 	{
 		List<GameObject> pieces = new List<GameObject>();

@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// Inspector pair of a Trigger: the public method named here is called on the component by
-	/// reflection when the trigger fires.
-	/// </summary>
+	// Inspector pair of a Trigger: the public method named here is called on the component by
+	// reflection when the trigger fires.
 	[Serializable]
 	public class ComponentBinding
 	{

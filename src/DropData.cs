@@ -2,9 +2,7 @@ using System;
 
 namespace Ire
 {
-	/// <summary>
-	/// One dropped reward: item index and count (box tables use the same pair per quest level).
-	/// </summary>
+	// One dropped reward: item index and count (box tables use the same pair per quest level).
 	[Serializable]
 	public class DropData
 	{

@@ -3,10 +3,8 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// Dropped rewards lying on the ground; the player walking over them picks them up
-	/// (GameMgr.PickUp) and the object goes back to the pool.
-	/// </summary>
+	// Dropped rewards lying on the ground; the player walking over them picks them up
+	// (GameMgr.PickUp) and the object goes back to the pool.
 	public class DropItem : MonoBehaviour
 	{
 		static List<DropItem> pool = new List<DropItem>();

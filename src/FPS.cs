@@ -1,8 +1,6 @@
 namespace Ire
 {
-	/// <summary>
-	/// Frame-rate display; GameMgr keeps an unused field of this type.
-	/// </summary>
+	// Frame-rate display; GameMgr keeps an unused field of this type.
 	public class FPS
 	{
 	}

@@ -2,11 +2,9 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// The game's core object: one per run, holds the graphics/option flags the scenes read,
-	/// and is the single place every script logs and asserts through.
-	/// No game server is rebuilt, so the Send_* quest events are logged with their values.
-	/// </summary>
+	// The game's core object: one per run, holds the graphics/option flags the scenes read,
+	// and is the single place every script logs and asserts through.
+	// No game server is rebuilt, so the Send_* quest events are logged with their values.
 	public class GameCore : MonoBehaviour
 	{
 		public enum GraphicsLevel

@@ -2,10 +2,8 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// The quest HUD's toss texts. The HUD scene itself is not part of this project, so each text
-	/// is printed with its localize key, time and colour.
-	/// </summary>
+	// The quest HUD's toss texts. The HUD scene itself is not part of this project, so each text
+	// is printed with its localize key, time and colour.
 	public class HudMng
 	{
 		public static void AddTossTextTop(string localKey, float showTime, Color color, LocalizeType type)

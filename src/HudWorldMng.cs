@@ -1,8 +1,6 @@
 namespace Ire
 {
-	/// <summary>
-	/// The world-map HUD; only the currency refresh is used, printed here as the HUD is not built.
-	/// </summary>
+	// The world-map HUD; only the currency refresh is used, printed here as the HUD is not built.
 	public class HudWorldMng
 	{
 		public static void GetActionCurrency()

@@ -1,8 +1,6 @@
 namespace Ire
 {
-	/// <summary>
-	/// One inventory entry: the item index of the item table and how many are held.
-	/// </summary>
+	// One inventory entry: the item index of the item table and how many are held.
 	public class InventoryData
 	{
 		public int item_index;

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 
 namespace Ire
 {
-	/// <summary>
-	/// The player's equipment slots (0 weapon, 1 upper, 2 lower, 3 head, 4 gloves, 5 boots,
-	/// 6 cape) and which of them are equipped.
-	/// </summary>
+	// The player's equipment slots (0 weapon, 1 upper, 2 lower, 3 head, 4 gloves, 5 boots,
+	// 6 cape) and which of them are equipped.
 	public class InventoryMgr
 	{
-		public const int SlotCount = 7;
+		const int SlotCount = 7;
 
 		InventoryData[] slots = new InventoryData[SlotCount];
 		bool[] equipped = new bool[SlotCount];
@@ -34,8 +32,8 @@ namespace Ire
 			}
 		}
 
-		/// Stores the item in the slot; false (nothing stored) when the item table has no such
-		/// index or the slot does not exist.
+		// Stores the item in the slot; false (nothing stored) when the item table has no such
+		// index or the slot does not exist.
 		public bool SetItem(int slot, int itemIndex, int count)
 		{
 			if (slot < 0 || slot >= SlotCount)
@@ -65,7 +63,7 @@ namespace Ire
 			GameCore.LogDebug("EquipItem slot " + slot + " item " + slots[slot].item_index);
 		}
 
-		/// The equipped entries in slot order.
+		// The equipped entries in slot order.
 		public List<InventoryData> GetEquippedItems()
 		{
 			List<InventoryData> list = new List<InventoryData>();

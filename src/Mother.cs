@@ -3,12 +3,10 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// Owner of a group of spawners (its children). The spawners report combat, damage, deaths,
-	/// suicides and ends here. A key mother is one of the quest's goals: once every spawner of
-	/// the group has ended, GameMgr is told KeyMotherDie and then KeyMotherEnd.
-	/// Tribe is the tribe of the group's monsters (set by the spawners from the monster data).
-	/// </summary>
+	// Owner of a group of spawners (its children). The spawners report combat, damage, deaths,
+	// suicides and ends here. A key mother is one of the quest's goals: once every spawner of
+	// the group has died GameMgr is told KeyMotherDie, once every one has ended KeyMotherEnd.
+	// Tribe is the tribe of the group's monsters (set by the spawners from the monster data).
 	public class Mother : MonoBehaviour
 	{
 		public bool is_key = false;
@@ -20,6 +18,7 @@ namespace Ire
 		HashSet<Spawner> died = new HashSet<Spawner>();
 		HashSet<Spawner> ended = new HashSet<Spawner>();
 		bool inCombat = false;
+		bool isDie = false;
 		bool isEnd = false;
 		bool registered = false;
 		float remainHp = 1.0f;
@@ -27,8 +26,8 @@ namespace Ire
 		public float RemainHp { get { return remainHp; } }
 		public bool IsEnd { get { return isEnd; } }
 
-		/// The group's spawners, gathered on first use (spawners may report during GameMgr's
-		/// Awake, before this object's own Awake).
+		// The group's spawners, gathered on first use (spawners may report during GameMgr's
+		// Awake, before this object's own Awake).
 		public List<Spawner> Spawners
 		{
 			get
@@ -62,8 +61,8 @@ namespace Ire
 			Spawners.Remove(spawner);
 		}
 
-		/// The first spawner to fight brings the rest of the group that is already out (idle,
-		/// waiting or patrolling) into the fight.
+		// The first spawner to fight brings the rest of the group that is already out (idle,
+		// waiting or patrolling) into the fight.
 		public void StartCombat()
 		{
 			if (inCombat)
@@ -93,8 +92,8 @@ namespace Ire
 			this.remainHp = remainHp;
 		}
 
-		/// A monster of the group killed itself: the others that are still out play the
-		/// player-success reaction.
+		// A monster of the group killed itself: the others that are still out play the
+		// player-success reaction.
 		public void SuicideSpawner(Spawner spawner)
 		{
 			GameCore.LogDebug(this, "SuicideSpawner " + spawner.name);
@@ -107,8 +106,8 @@ namespace Ire
 			}
 		}
 
-		/// A boss of the group calls for help: every spawner of the group spawns at the point
-		/// (or, if already out, joins the fight).
+		// A boss of the group calls for help: every spawner of the group spawns at the point
+		// (or, if already out, joins the fight).
 		public void PlaySummon(Vector3 pos)
 		{
 			GameCore.LogDebug(this, "PlaySummon at " + pos);
@@ -121,14 +120,22 @@ namespace Ire
 			}
 		}
 
+		// Once every spawner of the group has died, a key mother is reported dead (its dying
+		// monsters are still out, so GameMgr can see them).
 		public void DieSpawner(Spawner spawner)
 		{
-			if (died.Add(spawner))
+			if (!died.Add(spawner))
 			{
-				GameCore.LogDebug(this, "DieSpawner " + spawner.name + " (" + died.Count + "/" + Spawners.Count + ")");
+				return;
+			}
+			GameCore.LogDebug(this, "DieSpawner " + spawner.name + " (" + died.Count + "/" + Spawners.Count + ")");
+			if (AllIn(died))
+			{
+				ReportDie();
 			}
 		}
 
+		// Once every spawner of the group has ended, a key mother is reported ended.
 		public void EndSpawner(Spawner spawner)
 		{
 			if (!ended.Add(spawner) || isEnd)
@@ -136,24 +143,44 @@ namespace Ire
 				return;
 			}
 			GameCore.LogDebug(this, "EndSpawner " + spawner.name + " (" + ended.Count + "/" + Spawners.Count + ")");
-
-			// Spawners that removed themselves for this quest level are no longer waited for.
-			Spawners.RemoveAll(s => s == null);
-			foreach (Spawner s in Spawners)
+			if (!AllIn(ended))
 			{
-				if (!ended.Contains(s))
-				{
-					return;
-				}
+				return;
 			}
 
 			isEnd = true;
-			GameCore.LogDebug(this, "all spawners ended");
+			ReportDie();
 			if (registered)
 			{
-				GameMgr gm = GM;
-				gm.KeyMotherDie(this);
-				gm.KeyMotherEnd();
+				GM.KeyMotherEnd();
+			}
+		}
+
+		// Spawners that removed themselves for this quest level are no longer waited for.
+		bool AllIn(HashSet<Spawner> set)
+		{
+			Spawners.RemoveAll(s => s == null);
+			foreach (Spawner s in Spawners)
+			{
+				if (!set.Contains(s))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		void ReportDie()
+		{
+			if (isDie)
+			{
+				return;
+			}
+			isDie = true;
+			GameCore.LogDebug(this, "all spawners died, tribe " + tribe);
+			if (registered)
+			{
+				GM.KeyMotherDie(this);
 			}
 		}
 	}

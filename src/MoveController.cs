@@ -725,6 +725,12 @@ namespace Ire
 			if (gm != null)
 			{
 				gm.OnMakeGroggy(this);
+				// each shown part is offered to the player, through its picker when it has one
+				BreakablePart[] parts = GetComponentsInChildren<BreakablePart>();
+				for (int i = 0; i < parts.Length; ++i)
+				{
+					gm.OnShowBreakablePart(this, parts[i].GetComponentInChildren<Picker>());
+				}
 			}
 		}
 

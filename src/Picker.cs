@@ -2,15 +2,12 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// A spot where the player picks up an ally or meets a rival (tombstone, corrupt warrior).
-	/// Its triggers start the spawners below it; End closes it for good, switching its trigger
-	/// colliders off so it cannot be picked again.
-	/// </summary>
+	// A spot where the player picks up an ally or meets a rival (tombstone, corrupt warrior).
+	// Its triggers start the spawners below it; End closes it for good, switching its trigger
+	// colliders off so it cannot be picked again.
 	public class Picker : MonoBehaviour
 	{
 		bool isEnd = false;
-		public bool IsEnd { get { return isEnd; } }
 
 		public void End()
 		{

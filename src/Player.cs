@@ -1,9 +1,7 @@
 namespace Ire
 {
-	/// <summary>
-	/// The local user's persistent state across quests: chosen difficulty (PlayRounds),
-	/// experience and level, gems, play time and the inventory.
-	/// </summary>
+	// The local user's persistent state across quests: chosen difficulty (PlayRounds),
+	// experience and level, gems, play time and the inventory.
 	public class Player
 	{
 		static Player instance;
@@ -23,12 +21,12 @@ namespace Ire
 		bool isInitialize = false;
 		InventoryMgr invenMgr = new InventoryMgr();
 
-		/// Difficulty 1-4 chosen for the quests; spawners pick their per-level entries by it.
+		// Difficulty 1-4 chosen for the quests; spawners pick their per-level entries by it.
 		public int PlayRounds { get; set; }
 
 		public long EXP { get; set; }
 
-		/// Play time of earlier sessions in seconds; the save adds the current session to it.
+		// Play time of earlier sessions in seconds; the save adds the current session to it.
 		public float PlayTime { get; set; }
 
 		public InventoryMgr InvenMgr { get { return invenMgr; } }
@@ -41,7 +39,7 @@ namespace Ire
 			PlayRounds = 1;
 		}
 
-		/// The highest level of the player table whose start exp EXP reaches.
+		// The highest level of the player table whose start exp EXP reaches.
 		public int Level
 		{
 			get
@@ -51,7 +49,7 @@ namespace Ire
 			}
 		}
 
-		/// Reads the saved gems once; a missing save starts at 0.
+		// Reads the saved gems once; a missing save starts at 0.
 		public void InitCurrency()
 		{
 			int saved;

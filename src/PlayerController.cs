@@ -64,13 +64,18 @@ namespace Ire
 		}
 
 		/// <summary>
-		/// The weapon's type is the animation's item type, which picks the element particle
-		/// folder.
+		/// The weapon's type keys the player's action list and is the animation's item type, which
+		/// picks the element particle folder.
 		/// </summary>
 		public void SetWeapon(SDataItem weapon)
 		{
 			weaponItem = weapon;
-			if (characterAnimation != null && weapon != null)
+			if (weapon == null)
+			{
+				return;
+			}
+			actionKey = weapon.Type.ToString();
+			if (characterAnimation != null)
 			{
 				characterAnimation.itemType = weapon.Type;
 			}

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 
 namespace Ire
 {
-	/// <summary>
-	/// Records a quest run for the result screen: play seconds, deaths, revives, picked items and
-	/// opened boxes.
-	/// </summary>
+	// Records a quest run for the result screen: play seconds, deaths, revives, picked items and
+	// opened boxes.
 	public class QuestRecorder
 	{
 		GameMgr gm;

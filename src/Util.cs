@@ -4,10 +4,8 @@ using UnityEngine;
 
 namespace Ire
 {
-	/// <summary>
-	/// Small helpers shared by the scripts: string building, transform search, ground and
-	/// navigation lookups, probability, localized names, device feedback.
-	/// </summary>
+	// Small helpers shared by the scripts: string building, transform search, ground and
+	// navigation lookups, probability, localized names, device feedback.
 	public static class Util
 	{
 		public static StringBuilder sb = new StringBuilder();
@@ -22,7 +20,7 @@ namespace Ire
 			return sb.ToString();
 		}
 
-		/// Depth-first search of the whole hierarchy below root (root itself included).
+		// Depth-first search of the whole hierarchy below root (root itself included).
 		public static Transform FindRecursively(this Transform root, string name)
 		{
 			if (root == null)
@@ -46,8 +44,8 @@ namespace Ire
 			return null;
 		}
 
-		/// The point below (or just above) pos where a downward ray meets the "ground" layer;
-		/// pos unchanged when there is no ground there.
+		// The point below (or just above) pos where a downward ray meets the "ground" layer;
+		// pos unchanged when there is no ground there.
 		public static Vector3 GetGroundContact(Vector3 pos)
 		{
 			RaycastHit hit;
@@ -59,8 +57,8 @@ namespace Ire
 			return pos;
 		}
 
-		/// The walkable ground is the "ground" layer: the nearest ground point straight above or
-		/// below pos within maxDistance; pos unchanged when none is found.
+		// The walkable ground is the "ground" layer: the nearest ground point straight above or
+		// below pos within maxDistance; pos unchanged when none is found.
 		public static Vector3 GetClosestPointOnNavMesh(Vector3 pos, float maxDistance)
 		{
 			RaycastHit hit;
@@ -82,13 +80,13 @@ namespace Ire
 			return Object.FindObjectOfType<GameMgr>();
 		}
 
-		/// Distance between the two characters' centres; callers subtract the body radii.
+		// Distance between the two characters' centres; callers subtract the body radii.
 		public static float GetDistanceBetweenController(MoveController a, MoveController b)
 		{
 			return Vector3.Distance(a.transform.position, b.transform.position);
 		}
 
-		/// rate in percent (0..100).
+		// rate in percent (0..100).
 		public static bool CheckProbability(float rate)
 		{
 			if (rate <= 0.0f)
@@ -98,8 +96,8 @@ namespace Ire
 			return Random.Range(0.0f, 100.0f) < rate;
 		}
 
-		/// Name of an NPC / monster index through the localize table; the key itself when the
-		/// table has no such row.
+		// Name of an NPC / monster index through the localize table; the key itself when the
+		// table has no such row.
 		public static string LocalizedNameString(string key)
 		{
 			SDataLocalizeMgr mgr = SystemDataMgr.Instance.LocalizeMgr;
@@ -111,27 +109,27 @@ namespace Ire
 			return row.Key;
 		}
 
-		/// Vibrates (delay, interval, duration): after delay, one pulse every interval until
-		/// duration has passed. There is no device here, so each pulse is logged.
+		// Vibrates (delay, interval, duration): after delay, one pulse every interval until
+		// duration has passed. There is no device here, so the vibration is logged.
 		public static IEnumerator StartVibrate(float delay, float interval, float duration)
 		{
 			yield return new WaitForSeconds(delay);
+			GameCore.LogDebug("Vibrate " + duration + "s");
 			for (float t = 0.0f; t < duration; t += interval)
 			{
-				GameCore.LogDebug("Vibrate");
 				yield return new WaitForSeconds(interval);
 			}
 		}
 
-		/// Applies the option volumes to the audio; the options screen is not part of this
-		/// project, so the defaults stay in place.
+		// Applies the option volumes to the audio; the options screen is not part of this
+		// project, so the defaults stay in place.
 		public static void SetVolume()
 		{
 			GameCore.LogDebug("SetVolume");
 		}
 
-		/// Shows the grade effect of a weapon: the child named "Grade" + n is active only for the
-		/// weapon's grade n.
+		// Shows the grade effect of a weapon: the child named "Grade" + n is active only for the
+		// weapon's grade n.
 		public static void SetWeaponGradeEffect(Transform weapon, int grade)
 		{
 			if (weapon == null)
