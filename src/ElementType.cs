@@ -4,9 +4,8 @@ namespace Ire
 	{
 		None,
 		Fire,
-		Ice,
-		Thunder,
-		Dark,
-		Holy,
+		Wind,
+		Electronic,
+		Darkness,
 	}
 }

@@ -96,6 +96,16 @@ namespace Ire
 			Init();
 		}
 
+		// ObjectSpawner enables its object while still holding it as a child: that spawner is the one to report to
+		protected virtual void OnEnable()
+		{
+			Spawner parent = GetComponentInParent<Spawner>();
+			if (parent != null)
+			{
+				spawner = parent;
+			}
+		}
+
 		protected virtual void Init()
 		{
 			cachedTransform = transform;
@@ -221,11 +231,11 @@ namespace Ire
 			{
 			case ElementType.Fire:
 				return ability.FireResist;
-			case ElementType.Ice:
+			case ElementType.Wind:
 				return ability.WindResist;
-			case ElementType.Thunder:
+			case ElementType.Electronic:
 				return ability.ElectronicResist;
-			case ElementType.Dark:
+			case ElementType.Darkness:
 				return ability.DarknessResist;
 			}
 			return 0.0f;

@@ -8,7 +8,7 @@ namespace Ire
 	public class SealStoneSpawner : ObjectSpawner
 	{
         // 어떤 몬스터를 스폰시킬지
-        protected int index = -1; // 초기화가 정상적으로 되었는지 판단
+        public int index = -1; // 초기화가 정상적으로 되었는지 판단
 
         public override void Init()
         {
