@@ -283,14 +283,15 @@ public static class QuestCommand
 		// seal stone and a breakable object
 		GameObject stones = Root("Mother_Stones", new Vector3(-12f, 0f, 48f));
 		Scene.Stones = stones.AddComponent<Mother>();
-		Spawner<SealStoneSpawner>(stones, "SealStoneSpawner", Vector3.zero);
+		SealStoneSpawner seal = Spawner<SealStoneSpawner>(stones, "SealStoneSpawner", Vector3.zero);
+		seal.index = 4001;
+		seal.prefab = (GameObject)Resources.Load("Monster/SealStone");
 		ObjectSpawner barrel = Spawner<ObjectSpawner>(stones, "ObjectSpawner", new Vector3(0f, 0f, 3f));
 		barrel.prefab = Prefabs.Breakable<BreakableController>("Barrel");
 		barrel.prefab.transform.parent = prefabs.transform;
-		barrel.prefab.SetActive(true);
 		Scene.Barrel = barrel;
 		Trigger stoneZone = Zone(Child(stones, "Zone", new Vector3(0f, 0f, 3f)), 4f);
-		stoneZone.InTrigger = new ComponentBinding[] { Bind(barrel, "Spawn"), Bind(stoneZone, "End") };
+		stoneZone.InTrigger = new ComponentBinding[] { Bind(seal, "OnSpawn"), Bind(barrel, "Spawn"), Bind(stoneZone, "End") };
 
 		// a skeleton each time the player enters the zone, for as long as the quest plays
 		GameObject wave = Root("Mother_Wave", new Vector3(0f, 0f, 56f));

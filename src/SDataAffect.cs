@@ -7,12 +7,11 @@ namespace Ire
 	/// One row of an affect table, found by Name. Rates are in 1/10000.
 	/// </summary>
 	[Serializable]
-	public class SDataAffect
+	public class SDataAffect : SDataEffect
 	{
 		public string Name = string.Empty;
 		public AffectType Type;
 		public DestructionType DestructionType;
-		public string EffectName = string.Empty;
 		public string EffectDummyName = string.Empty;
 		public int AttackRate;
 		public int ElementRate;
@@ -33,45 +32,8 @@ namespace Ire
 		public bool Fatal;
 		public bool Parryable;
 
-		GameObject effectPrefab;
-
 		public SDataAffect()
 		{
-		}
-
-		/// <summary>
-		/// Loads the effect "Particle/" + EffectName once and adds it to the owner's particle pool. The owner is
-		/// the creator of the affect: Affect.Init spawns the effect from the creator's pool.
-		/// </summary>
-		public void Init(MoveController owner)
-		{
-			if (EffectName == string.Empty)
-			{
-				effectPrefab = null;
-				return;
-			}
-			if (effectPrefab == null)
-			{
-				effectPrefab = ResourcesMgr.LoadResource(Util.AppendString("Particle/", EffectName)) as GameObject;
-				if (effectPrefab == null)
-				{
-					GameCore.LogError("effectPrefab is null " + EffectName);
-				}
-			}
-			if (effectPrefab != null)
-			{
-				Pools.AddToParticlePool(owner, effectPrefab);
-			}
-		}
-
-		public GameObject GetEffectPrefab()
-		{
-			return effectPrefab;
-		}
-
-		public void Clear()
-		{
-			effectPrefab = null;
 		}
 	}
 }
