@@ -457,6 +457,17 @@ public static class QuestCommand
 		}
 	}
 
+	// Walks up to a breakable object from the south and attacks it until it breaks.
+	public static void Break(MoveController target)
+	{
+		WalkTo(target.CachedTransform.position - new Vector3(0f, 0f, 1.2f));
+		LocalPlayer.CachedTransform.forward = Vector3.forward;
+		for (int i = 0; i < 10 && target.HP.IsAlive; i++)
+		{
+			Attack();
+		}
+	}
+
 	static void Show(string what)
 	{
 		GameMgr gm = Scene.Gm;
@@ -576,7 +587,14 @@ public static class QuestCommand
 		Say("walk by the stones");
 		WalkTo(Scene.Barrel.transform.position);
 		Step(2);
-		Say("the seal stone spawner is gone: " + (Scene.Stones.GetComponentInChildren<SealStoneSpawner>() == null) + ", barrel out: " + (GameObject.Find("Barrel(Clone)") != null));
+		GameObject stone = GameObject.Find("SealStone(Clone)");
+		GameObject barrel = GameObject.Find("Barrel(Clone)");
+		Say("seal stone out: " + (stone != null) + ", barrel out: " + (barrel != null));
+		Say("break the seal stone and the barrel");
+		Break(stone.GetComponent<MoveController>());
+		Break(barrel.GetComponent<MoveController>());
+		Step(40);
+		Say("stones' mother ended: " + Scene.Stones.IsEnd);
 	}
 
 	public static void CutScenes()

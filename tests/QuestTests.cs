@@ -201,7 +201,7 @@ public class QuestTests : IDisposable
 	}
 
 	[Fact]
-	public void Q9_AlliesJoinBlue_RivalIsRedNightmare_SlotZeroRemovesTheSpawner()
+	public void Q9_AlliesJoinBlueWithBuff_RivalIsRedNightmare_SlotZeroRemovesTheSpawner()
 	{
 		Load(2);
 		QuestCommand.Begin();
@@ -210,7 +210,10 @@ public class QuestTests : IDisposable
 		ComradeController companion = (ComradeController)UnityEngine.Object.FindObjectsOfType<ComradeController>().First(c => c.Spawner == S.Companion);
 		Assert.Equal(5002, companion.MonsterIndex);
 		Assert.Equal(TeamType.Blue, companion.TeamType);
-		Assert.Equal(TeamType.Blue, UnityEngine.Object.FindObjectsOfType<ComradeController>().First(c => c.Spawner is NPCSpawner).TeamType);
+		ComradeController npc = UnityEngine.Object.FindObjectsOfType<ComradeController>().First(c => c.Spawner is NPCSpawner);
+		Assert.Equal(TeamType.Blue, npc.TeamType);
+		// NPC 5102's table buff AddDefense gives DefensePower 50
+		Assert.Equal(npc.baseAbility.DefensePower + 50f, npc.GetDefensePower());
 		Assert.IsType<ActorController>(UnityEngine.Object.FindObjectsOfType<MonsterController>().First(c => c.Spawner is ActorSpawner));
 		Assert.Equal(Tribe.Nightmare, S.Rivals.Tribe);
 		Assert.Contains("[Mother_Rivals] all spawners died, tribe Nightmare", Log());
@@ -225,7 +228,7 @@ public class QuestTests : IDisposable
 	}
 
 	[Fact]
-	public void Q10_LevelObjects_BoxOpensOnce_TipOnce_Door_Tombstone_WaveOnlyInPlay()
+	public void Q10_LevelObjects_BoxOpensOnce_TipOnce_Door_Tombstone_StonesReport_WaveOnlyInPlay()
 	{
 		Load();
 		S.WaveSpawner.OnAttack();
@@ -264,6 +267,13 @@ public class QuestTests : IDisposable
 		S.Tombstone.Useable();
 		Assert.True(S.Tombstone.gameObject.activeSelf);
 		Assert.Equal(1f, S.Tombstone.HP.NormalizedHP);
+
+		QuestCommand.WalkTo(S.Barrel.transform.position);
+		QuestCommand.Break(GameObject.Find("SealStone(Clone)").GetComponent<SealStoneController>());
+		QuestCommand.Break(GameObject.Find("Barrel(Clone)").GetComponent<BreakableController>());
+		QuestCommand.Step(40);
+		Assert.Contains("[Mother_Stones] EndSpawner SealStoneSpawner (1/2)", Log());
+		Assert.Contains("[Mother_Stones] EndSpawner ObjectSpawner (2/2)", Log());
 	}
 
 	[Fact]
