@@ -46,6 +46,10 @@ public static class QuestCommand
 			Console.WriteLine("questLevel must be 1-4");
 			return;
 		}
+		// the training ground first (combat up close), then a fresh world for the quest
+		Host.Setup();
+		Prefabs.Register();
+		Arena.Run();
 		Setup(level);
 		Say("load scene 0 (quest level " + level + ")");
 		SceneManager.LoadScene(0);

@@ -1,0 +1,46 @@
+using Ire;
+using UnityEngine;
+using Xunit;
+
+// D3: the game's pools hand back the instances they took in, routed by tag.
+[Collection("World")]
+public class PoolsTests
+{
+	[Fact]
+	public void D3_monsters_and_an_owners_effects_are_reused_from_their_pools()
+	{
+		CombatTests.Fresh();
+		Pools.Initialize();
+		MonsterController owner = CombatTests.Goblin(Vector3.zero, 0f, TeamType.Red);
+
+		GameObject monster = new GameObject("PoolMonster");
+		monster.tag = "Monster";
+		Transform preloaded = Pools.AddToMonsterPool(monster, Vector3.zero, Quaternion.identity);
+		GameObject first = Pools.SpawnMonster(monster, new Vector3(1f, 0f, 2f), Quaternion.identity);
+		Assert.Same(preloaded.gameObject, first);
+		Assert.Equal(new Vector3(1f, 0f, 2f), first.transform.position);
+		Pools.Despawn(first);
+		Assert.False(first.activeSelf);
+		Assert.Same(first, Pools.SpawnMonster(monster, Vector3.zero, Quaternion.identity));
+
+		GameObject effect = new GameObject("PoolEffect");
+		Pools.AddToParticlePool(owner, effect);
+		Assert.Equal("Particle", effect.tag);
+		GameObject spark = Pools.SpawnParticle(owner, effect, Vector3.one, Quaternion.identity);
+		Assert.True(Pools.IsSpawned(spark));
+		Pools.Despawn(spark);
+		Assert.False(Pools.IsSpawned(spark));
+		Assert.Same(spark, Pools.SpawnParticle(owner, effect, Vector3.one, Quaternion.identity));
+	}
+
+	[Fact]
+	public void An_object_of_no_pool_tag_is_destroyed_on_despawn()
+	{
+		CombatTests.Fresh();
+		Pools.Initialize();
+		GameObject stray = new GameObject("Stray");
+		Pools.Despawn(stray);
+		EngineLoop.Step(0.02f);
+		Assert.True(stray == null);
+	}
+}
