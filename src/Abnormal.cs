@@ -21,11 +21,6 @@ namespace Ire
 			get { return activate; }
 		}
 
-		public float Value
-		{
-			get { return value; }
-		}
-
 		public void Init(MoveController owner, AbnormalType type, float maxValue)
 		{
 			this.owner = owner;

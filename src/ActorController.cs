@@ -5,13 +5,8 @@ namespace Ire
 	/// </summary>
 	public class ActorController : MonsterController
 	{
-		private string characterName = string.Empty;
-
-		public string CharacterName { get { return characterName; } }
-
 		public void SetCharacterInfo(string name, int level)
 		{
-			this.characterName = name;
 			this.level = level;
 		}
 	}

@@ -5,17 +5,14 @@ namespace Ire
 {
 	/// <summary>
 	/// A fighter built from player gear (companion, NPC ally or corrupt warrior): it uses the
-	/// player action and affect tables, carries a name, level, items and buffs, and a rim tint.
+	/// player action and affect tables, carries a level and buffs, and a rim tint.
 	/// </summary>
 	public class ComradeController : MonsterController
 	{
 		private bool isBoss;
-		private string characterName = string.Empty;
-		private List<InventoryData> items;
 		private List<SDataSkill> buffs = new List<SDataSkill>();
 
 		public bool IsBoss { get { return isBoss; } }
-		public string CharacterName { get { return characterName; } }
 
 		protected override bool UsePlayerData
 		{
@@ -58,9 +55,7 @@ namespace Ire
 		public void SetCharacterInfo(bool isBoss, string name, int level, List<InventoryData> items)
 		{
 			this.isBoss = isBoss;
-			this.characterName = name;
 			this.level = level;
-			this.items = items;
 		}
 
 		/// <summary>

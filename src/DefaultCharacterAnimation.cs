@@ -11,8 +11,6 @@ namespace Ire
 	{
 		public string attackState = "Attack";
 
-		protected int backHoldHash = Animator.StringToHash("Base Layer.Back_Hold");
-
 		private bool awake;
 
 		/// <summary>
@@ -145,7 +143,7 @@ namespace Ire
 			AnimatorStateInfo info = this.animator.GetCurrentAnimatorStateInfo(0);
 			int hash = info.fullPathHash;
 			if (hash == this.idle_State || hash == this.run_State || hash == this.wait_State || hash == this.die_State
-				|| hash == backHoldHash || hash == this.missionSuccess_State || hash == this.missionFail_State)
+				|| hash == this.backHold_State || hash == this.missionSuccess_State || hash == this.missionFail_State)
 			{
 				return;
 			}

@@ -9,8 +9,6 @@ namespace Ire
 	{
 		private SDataItem weapon;
 
-		public SDataItem Weapon { get { return weapon; } }
-
 		public void SetWeapon(SDataItem weapon)
 		{
 			this.weapon = weapon;

@@ -13,14 +13,7 @@ namespace Ire
 
 		public bool IsEquippedItems()
 		{
-			for (int i = 0; i < SlotCount; ++i)
-			{
-				if (equipped[i] && slots[i] != null)
-				{
-					return true;
-				}
-			}
-			return false;
+			return GetEquippedItems().Count > 0;
 		}
 
 		public void InitInventory()

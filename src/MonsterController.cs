@@ -30,11 +30,10 @@ namespace Ire
 		private GameObject[] patrolPoints = new GameObject[0];
 		private int patrolIndex;
 		private float attackDelay;
-		private int monsterIndex;
 
 		public Tribe Tribe { get { return tribe; } }
 		public MoveController TargetController { get { return targetController; } }
-		public int MonsterIndex { get { return monsterIndex; } set { monsterIndex = value; } }
+		public int MonsterIndex { get; set; }
 
 		protected override MoveController GetTarget()
 		{
@@ -126,14 +125,9 @@ namespace Ire
 		/// <summary>
 		/// Pools the effects of its actions and affects and hands its event data to GameMgr.
 		/// </summary>
-		public virtual void LoadAdditionalData()
+		public void LoadAdditionalData()
 		{
-			LoadActionEffects();
-			GameMgr gm = Util.GetGameManager();
-			if (gm != null && mecanimEventData != null)
-			{
-				gm.AddMecanimEventData(mecanimEventData);
-			}
+			LoadActionEffects(mecanimEventData);
 		}
 
 		public override void OnPlayerSuccess()

@@ -21,9 +21,7 @@ namespace Ire
 		bool isDie = false;
 		bool isEnd = false;
 		bool registered = false;
-		float remainHp = 1.0f;
 
-		public float RemainHp { get { return remainHp; } }
 		public bool IsEnd { get { return isEnd; } }
 
 		// The group's spawners, gathered on first use (spawners may report during GameMgr's
@@ -89,7 +87,6 @@ namespace Ire
 
 		public void Hit(float remainHp)
 		{
-			this.remainHp = remainHp;
 		}
 
 		// A monster of the group killed itself: the others that are still out play the

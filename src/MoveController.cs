@@ -337,6 +337,19 @@ namespace Ire
 			}
 		}
 
+		/// <summary>
+		/// Pools the action effects again and hands the character's event data to GameMgr.
+		/// </summary>
+		protected void LoadActionEffects(MecanimEventData events)
+		{
+			LoadActionEffects();
+			GameMgr gm = Util.GetGameManager();
+			if (gm != null && events != null)
+			{
+				gm.AddMecanimEventData(events);
+			}
+		}
+
 		public int GetHostileLayers()
 		{
 			int layer = LayerMask.NameToLayer(teamLayers[1 - (int)teamType]);

@@ -8,8 +8,6 @@ namespace Ire
 	/// </summary>
 	public class PickerSpawnedController : MonoBehaviour
 	{
-		private Spawner spawner;
-
-		public Spawner Spawner { get { return spawner; } set { spawner = value; } }
+		public Spawner Spawner { get; set; }
 	}
 }

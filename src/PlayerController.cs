@@ -11,14 +11,9 @@ namespace Ire
 	{
 		public MecanimEventData mecanimEventData;
 
-		private List<InventoryData> items;
-		private SDataItem weaponItem;
-		private bool inCutScene;
 		private Vector3 startFallingPoint = new Vector3(0.0f, float.MaxValue, 0.0f);
 
 		public Rage Rage { get { return rage; } }
-		public SDataItem WeaponItem { get { return weaponItem; } }
-		public bool InCutScene { get { return inCutScene; } }
 
 		/// <summary>
 		/// Where the character last left the ground; y is float.MaxValue while it stands on it.
@@ -33,7 +28,6 @@ namespace Ire
 		protected override void Reset()
 		{
 			base.Reset();
-			inCutScene = false;
 			startFallingPoint = new Vector3(0.0f, float.MaxValue, 0.0f);
 		}
 
@@ -60,7 +54,6 @@ namespace Ire
 
 		public void SetData(List<InventoryData> items)
 		{
-			this.items = items;
 		}
 
 		/// <summary>
@@ -69,7 +62,6 @@ namespace Ire
 		/// </summary>
 		public void SetWeapon(SDataItem weapon)
 		{
-			weaponItem = weapon;
 			if (weapon == null)
 			{
 				return;
@@ -83,15 +75,10 @@ namespace Ire
 
 		public void LoadAdditionalData()
 		{
-			LoadActionEffects();
+			LoadActionEffects(mecanimEventData);
 			if (characterAnimation != null)
 			{
 				characterAnimation.SetParticlePrefabs();
-			}
-			GameMgr gm = Util.GetGameManager();
-			if (gm != null && mecanimEventData != null)
-			{
-				gm.AddMecanimEventData(mecanimEventData);
 			}
 		}
 
@@ -107,7 +94,6 @@ namespace Ire
 
 		public void OnStartCutScene()
 		{
-			inCutScene = true;
 			Move(Vector3.zero);
 			if (characterAnimation != null)
 			{
@@ -117,7 +103,6 @@ namespace Ire
 
 		public void OnEndCutScene()
 		{
-			inCutScene = false;
 			if (characterAnimation != null)
 			{
 				characterAnimation.Resume();

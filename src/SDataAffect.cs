@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 namespace Ire
 {
@@ -31,9 +30,5 @@ namespace Ire
 		public bool Defensible;
 		public bool Fatal;
 		public bool Parryable;
-
-		public SDataAffect()
-		{
-		}
 	}
 }

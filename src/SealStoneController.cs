@@ -5,9 +5,7 @@ namespace Ire
 	/// </summary>
 	public class SealStoneController : BreakableController
 	{
-		private int monsterIndex;
-
-		public int MonsterIndex { get { return monsterIndex; } set { monsterIndex = value; } }
+		public int MonsterIndex { get; set; }
 
 		public void OnSpawned()
 		{

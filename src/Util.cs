@@ -48,22 +48,22 @@ namespace Ire
 		// pos unchanged when there is no ground there.
 		public static Vector3 GetGroundContact(Vector3 pos)
 		{
-			RaycastHit hit;
-			int mask = 1 << LayerMask.NameToLayer("ground");
-			if (Physics.Raycast(pos + Vector3.up * 10.0f, -Vector3.up, out hit, 100.0f, mask))
-			{
-				return hit.point;
-			}
-			return pos;
+			return GroundBelow(pos, 10.0f, 100.0f);
 		}
 
 		// The walkable ground is the "ground" layer: the nearest ground point straight above or
 		// below pos within maxDistance; pos unchanged when none is found.
 		public static Vector3 GetClosestPointOnNavMesh(Vector3 pos, float maxDistance)
 		{
+			return GroundBelow(pos, maxDistance, maxDistance * 2.0f);
+		}
+
+		// A ray cast down from height above pos, distance long, against the "ground" layer.
+		static Vector3 GroundBelow(Vector3 pos, float height, float distance)
+		{
 			RaycastHit hit;
 			int mask = 1 << LayerMask.NameToLayer("ground");
-			if (Physics.Raycast(pos + Vector3.up * maxDistance, -Vector3.up, out hit, maxDistance * 2.0f, mask))
+			if (Physics.Raycast(pos + Vector3.up * height, -Vector3.up, out hit, distance, mask))
 			{
 				return hit.point;
 			}

@@ -6,7 +6,6 @@ namespace Exploder
 	public enum DeactivateOptions
 	{
 		Never,
-		OnlyIfNotVisible,
 		Timeout,
 	}
 

@@ -15,7 +15,6 @@ public class MecanimEvent
 public class MecanimEventDataEntry
 {
 	public UnityEngine.Object animatorController;
-	public int layer;
 	public string stateName;	// full path, e.g. "Base Layer.Attack"
 	public List<MecanimEvent> events = new List<MecanimEvent>();
 }
@@ -24,10 +23,10 @@ public class MecanimEventData : MonoBehaviour
 {
 	public List<MecanimEventDataEntry> data = new List<MecanimEventDataEntry>();
 
-	// Stand-in only: adds one event on layer 0 of the controller's state.
+	// Stand-in only: adds one event to the controller's state.
 	public MecanimEventData Add(UnityEngine.Object animatorController, string stateName, float normalizedTime, string functionName, string parameter)
 	{
-		MecanimEventDataEntry entry = data.Find(e => e.animatorController == animatorController && e.layer == 0 && e.stateName == stateName);
+		MecanimEventDataEntry entry = data.Find(e => e.animatorController == animatorController && e.stateName == stateName);
 		if (entry == null)
 		{
 			entry = new MecanimEventDataEntry { animatorController = animatorController, stateName = stateName };
@@ -88,7 +87,7 @@ public static class MecanimEventManager
 			}
 			foreach (MecanimEventDataEntry entry in source.data)
 			{
-				if (entry.animatorController == animatorController && entry.layer == 0 && Animator.StringToHash(entry.stateName) == stateHash)
+				if (entry.animatorController == animatorController && Animator.StringToHash(entry.stateName) == stateHash)
 				{
 					events.AddRange(entry.events);
 				}
@@ -143,7 +142,7 @@ public class MecanimEventEmitter : MonoBehaviour
 // on every MonoBehaviour of the GameObject, with the argument when the method takes one.
 internal static class MessageCall
 {
-	internal static bool Send(GameObject target, string method, object argument)
+	internal static void Send(GameObject target, string method, object argument)
 	{
 		bool found = false;
 		foreach (MonoBehaviour component in target.GetComponents<MonoBehaviour>())
@@ -172,6 +171,5 @@ internal static class MessageCall
 		{
 			UnityEngine.Debug.LogError("SendMessage " + method + " has no receiver on " + target.name);
 		}
-		return found;
 	}
 }

@@ -14,7 +14,7 @@ namespace PathologicalGames
 		{
 			foreach (PrefabPool prefabPool in prefabPools)
 			{
-				if (prefabPool.prefabGO == prefab)
+				if (prefabPool.prefab.gameObject == prefab)
 				{
 					return prefabPool;
 				}
@@ -94,7 +94,6 @@ namespace PathologicalGames
 	{
 		public Transform prefab;
 		public int limitAmount = 100;
-		internal GameObject prefabGO;
 		internal SpawnPool spawnPool;
 		internal List<Transform> spawned = new List<Transform>();
 		internal List<Transform> despawned = new List<Transform>();
@@ -102,7 +101,6 @@ namespace PathologicalGames
 		public PrefabPool(Transform prefab)
 		{
 			this.prefab = prefab;
-			this.prefabGO = prefab.gameObject;
 		}
 
 		public int totalCount
@@ -112,7 +110,7 @@ namespace PathologicalGames
 
 		public Transform SpawnNew(Vector3 pos, Quaternion rot)
 		{
-			GameObject go = UnityEngine.Object.Instantiate(prefabGO, pos, rot) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(prefab.gameObject, pos, rot) as GameObject;
 			go.name = prefab.name + (totalCount + 1).ToString("000");
 			Transform instance = go.transform;
 			instance.parent = spawnPool.transform;

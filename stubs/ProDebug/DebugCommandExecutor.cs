@@ -5,12 +5,12 @@ using System.Reflection;
 
 public static class DebugCommandExecutor
 {
-	public const int kOk = 0;
-	public const int kMalformed = -1;
-	public const int kTypeNotFound = -2;
-	public const int kMethodNotFound = -3;
-	public const int kBadArguments = -4;
-	public const int kInvocationFailed = -5;
+	const int kOk = 0;
+	const int kMalformed = -1;
+	const int kTypeNotFound = -2;
+	const int kMethodNotFound = -3;
+	const int kBadArguments = -4;
+	const int kInvocationFailed = -5;
 
 	public static bool CommandStringTerminated(string command)
 	{

@@ -7,7 +7,6 @@ using UnityEngine;
 public class GUIDebugMenuItemDefinition
 {
 	public readonly string Name;
-	public readonly GUIDebugMenu Menu;
 	public readonly GUIDebugMenuEntrySubmenu Parent;
 	public readonly Action<object> Setter;
 	public readonly Func<object, object> Getter;
@@ -15,10 +14,9 @@ public class GUIDebugMenuItemDefinition
 	public readonly object MinValue;
 	public readonly object MaxValue;
 
-	GUIDebugMenuItemDefinition(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter, Action<object> callback, object minValue, object maxValue)
+	GUIDebugMenuItemDefinition(string name, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter, Action<object> callback, object minValue, object maxValue)
 	{
 		Name = name;
-		Menu = menu;
 		Parent = parent;
 		Setter = setter;
 		Getter = getter;
@@ -29,32 +27,32 @@ public class GUIDebugMenuItemDefinition
 
 	public static GUIDebugMenuItemDefinition CreateForSubmenu(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, null, null, null, null, null);
+		return new GUIDebugMenuItemDefinition(name, parent, null, null, null, null, null);
 	}
 
 	public static GUIDebugMenuItemDefinition CreateForString(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, setter, getter, null, null, null);
+		return new GUIDebugMenuItemDefinition(name, parent, setter, getter, null, null, null);
 	}
 
 	public static GUIDebugMenuItemDefinition CreateForData(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter, object minValue, object maxValue)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, setter, getter, null, minValue, maxValue);
+		return new GUIDebugMenuItemDefinition(name, parent, setter, getter, null, minValue, maxValue);
 	}
 
 	public static GUIDebugMenuItemDefinition CreateForEnum(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, setter, getter, null, null, null);
+		return new GUIDebugMenuItemDefinition(name, parent, setter, getter, null, null, null);
 	}
 
 	public static GUIDebugMenuItemDefinition CreateForCallback(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> callback)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, null, null, callback, null, null);
+		return new GUIDebugMenuItemDefinition(name, parent, null, null, callback, null, null);
 	}
 
-	internal static GUIDebugMenuItemDefinition CreateForRange(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter, float minValue, float maxValue)
+	internal static GUIDebugMenuItemDefinition CreateForRange(string name, GUIDebugMenuEntrySubmenu parent, Action<object> setter, Func<object, object> getter, float minValue, float maxValue)
 	{
-		return new GUIDebugMenuItemDefinition(name, menu, parent, setter, getter, null, minValue, maxValue);
+		return new GUIDebugMenuItemDefinition(name, parent, setter, getter, null, minValue, maxValue);
 	}
 }
 
@@ -144,16 +142,13 @@ public class GUIDebugMenuEntryValueType<T> : GUIDebugMenuEntry
 
 public class GUIDebugMenuEntryVector : GUIDebugMenuEntry
 {
-	public readonly int Components;
-
-	GUIDebugMenuEntryVector(GUIDebugMenuItemDefinition definition, int components) : base(definition)
+	GUIDebugMenuEntryVector(GUIDebugMenuItemDefinition definition) : base(definition)
 	{
-		Components = components;
 	}
 
 	public static GUIDebugMenuEntryVector Create(string name, GUIDebugMenu menu, GUIDebugMenuEntrySubmenu parent, int components, float minValue, float maxValue, Action<object> setter, Func<object, object> getter)
 	{
-		return new GUIDebugMenuEntryVector(GUIDebugMenuItemDefinition.CreateForRange(name, menu, parent, setter, getter, minValue, maxValue), components);
+		return new GUIDebugMenuEntryVector(GUIDebugMenuItemDefinition.CreateForRange(name, parent, setter, getter, minValue, maxValue));
 	}
 
 	internal override object Clamp(object value)

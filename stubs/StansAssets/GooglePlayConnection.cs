@@ -1,4 +1,4 @@
-// Stand-in for GooglePlayConnection (Stan's Assets): only a connection state; no sign-in service is reached. Connect()/Disconnect() are the stand-in's way to sign in and out.
+// Stand-in for GooglePlayConnection (Stan's Assets): only a connection state; no sign-in service is reached. Connect() is the stand-in's way to sign in.
 using SA.Common.Pattern;
 
 public enum GPConnectionState
@@ -20,11 +20,6 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 	public void Connect()
 	{
 		state = GPConnectionState.STATE_CONNECTED;
-	}
-
-	public void Disconnect()
-	{
-		state = GPConnectionState.STATE_DISCONNECTED;
 	}
 
 	internal static bool Connected

@@ -4,11 +4,6 @@ namespace SA.Common.Models
 	public class Result
 	{
 		public bool IsSucceeded { get; private set; }
-
-		public Result(bool succeeded)
-		{
-			IsSucceeded = succeeded;
-		}
 	}
 }
 
@@ -46,7 +41,5 @@ public class GP_SpanshotLoadResult : GooglePlayResult
 
 public enum AndroidDialogResult
 {
-	YES,
-	NO,
-	CLOSED
+	YES
 }

@@ -8,8 +8,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum AnimatorCullingMode { AlwaysAnimate }
+	public enum AnimatorUpdateMode { Normal }
 
 	/// <summary>Stand-in controller asset: the full state names ("Base Layer.Idle") and optional lengths in seconds.</summary>
 	public class RuntimeAnimatorController : Object
@@ -24,9 +24,7 @@ namespace UnityEngine
 		public int shortNameHash;
 		public float normalizedTime;
 		public float length;
-		public float speed;
 
-		public int nameHash => fullPathHash;
 		public bool IsName(string name)
 		{
 			int h = Animator.StringToHash(name);
@@ -49,10 +47,7 @@ namespace UnityEngine
 		public AnimatorCullingMode cullingMode { get; set; }
 		public AnimatorUpdateMode updateMode { get; set; }
 		public Vector3 deltaPosition => Vector3.zero;
-		public Quaternion deltaRotation => Quaternion.identity;
-		public Vector3 rootPosition => transform.position;
 		public Quaternion rootRotation => transform.rotation;
-		public int layerCount => Math.Max(1, layers.Count);
 		public RuntimeAnimatorController runtimeAnimatorController
 		{
 			get => controller;
@@ -81,7 +76,6 @@ namespace UnityEngine
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Go(Resolve(stateName), layer, normalizedTime);
 		public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => Go(Resolve(stateNameHash), layer, normalizedTime);
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName, layer, normalizedTime);
 		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateNameHash, layer, normalizedTime);
 
 		// Full state name: "X" means "Base Layer.X" (or the controller's state ending in ".X").
@@ -123,7 +117,6 @@ namespace UnityEngine
 			s.shortNameHash = StringToHash(fullName.Substring(fullName.LastIndexOf('.') + 1));
 			s.normalizedTime = normalizedTime;
 			s.length = controller != null && controller.lengths != null && controller.lengths.TryGetValue(fullName, out float len) && len > 0f ? len : 1f;
-			s.speed = 1f;
 			layers[layer] = s;
 		}
 
@@ -141,12 +134,11 @@ namespace UnityEngine
 			foreach (Animator a in all.ToArray())
 			{
 				if (!a.enabled || a.destroyed || !a.gameObject.activeInHierarchy) continue;
-				float step = a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : dt;
 				for (int i = 0; i < a.layers.Count; i++)
 				{
 					AnimatorStateInfo s = a.layers[i];
 					if (s.fullPathHash == 0) continue;
-					s.normalizedTime += step * a.speed / s.length;
+					s.normalizedTime += dt * a.speed / s.length;
 					a.layers[i] = s;
 				}
 				foreach (MonoBehaviour mb in a.gameObject.GetComponents<MonoBehaviour>())
@@ -156,21 +148,12 @@ namespace UnityEngine
 
 		// ---- parameters ----
 		public void SetFloat(string name, float value) => parameters[name] = value;
-		public void SetFloat(int id, float value) => SetFloat(HashToName(id), value);
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
 		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? Convert.ToSingle(v) : 0f;
-		public float GetFloat(int id) => GetFloat(HashToName(id));
 		public void SetInteger(string name, int value) => parameters[name] = value;
-		public void SetInteger(int id, int value) => SetInteger(HashToName(id), value);
 		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) ? Convert.ToInt32(v) : 0;
-		public int GetInteger(int id) => GetInteger(HashToName(id));
 		public void SetBool(string name, bool value) => parameters[name] = value;
-		public void SetBool(int id, bool value) => SetBool(HashToName(id), value);
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && Convert.ToBoolean(v);
-		public bool GetBool(int id) => GetBool(HashToName(id));
 		public void SetTrigger(string name) => parameters[name] = true;
-		public void SetTrigger(int id) => SetTrigger(HashToName(id));
 		public void ResetTrigger(string name) => parameters[name] = false;
-		public void ResetTrigger(int id) => ResetTrigger(HashToName(id));
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application paths (streamingAssetsPath = the repo's StreamingAssets/, persistentDataPath under the temp dir), platform, frame rate, OpenURL (prints), Quit.
+// Stand-in for the Unity engine: Application paths (streamingAssetsPath = the repo's StreamingAssets/, persistentDataPath under the temp dir), platform, frame rate.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -7,8 +7,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16,
+		OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13,
 	}
 
 	public static class Application
@@ -48,17 +47,10 @@ namespace UnityEngine
 			set { persistent = value; }
 		}
 
-		public static RuntimePlatform platform { get; set; } =
+		public static RuntimePlatform platform { get; } =
 			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
 			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying => true;
-		public static bool isEditor => false;
-		public static string version => "1.0";
-		public static string unityVersion => "5.4.0f3";
-
-		public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
-		public static void Quit() { Console.WriteLine("[Application] Quit"); }
 	}
 }

@@ -24,11 +24,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Contains(string name) => entries.ContainsKey(name);
-		public string[] GetAllAssetNames() => order.ToArray();
-
 		public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
-		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
 		public Object LoadAsset(string name, Type type)
 		{

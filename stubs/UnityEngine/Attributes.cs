@@ -12,15 +12,13 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class HelpURLAttribute : Attribute
 	{
-		public string URL { get; }
-		public HelpURLAttribute(string url) { URL = url; }
+		public HelpURLAttribute(string url) { }
 	}
 }
 
@@ -29,6 +27,5 @@ namespace UnityEngine.Assertions
 	// The scripts only import this namespace.
 	public static class Assert
 	{
-		public static void IsTrue(bool condition, string message = null) { if (!condition) Debug.LogError("Assertion failed. " + message); }
 	}
 }

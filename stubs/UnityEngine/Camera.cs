@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Camera keeps its view settings; Camera.main is the first enabled camera tagged "MainCamera", else the first enabled camera.
+// Stand-in for the Unity engine: Camera keeps its field of view; Camera.main is the first enabled camera tagged "MainCamera", else the first enabled camera.
 using System;
 
 namespace UnityEngine
@@ -6,11 +6,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public bool orthographic { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public float depth { get; set; }
 
 		public static Camera main
 		{

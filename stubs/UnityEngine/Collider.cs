@@ -42,16 +42,7 @@ namespace UnityEngine
 		internal bool Live => en && !destroyed && go.activeInHierarchy;
 
 		// Local-space box (center, size) of the shape.
-		internal virtual void LocalBox(out Vector3 center, out Vector3 size)
-		{
-			center = Vector3.zero;
-			size = Vector3.one;
-		}
-		internal static Vector3 Capsule(float radius, float height, int direction)
-		{
-			float d = radius * 2f, h = Math.Max(height, d);
-			return new Vector3(direction == 0 ? h : d, direction == 1 ? h : d, direction == 2 ? h : d);
-		}
+		internal abstract void LocalBox(out Vector3 center, out Vector3 size);
 
 		internal override void Attached() => all.Add(this);
 		internal override void Removed() => all.Remove(this);
@@ -71,50 +62,23 @@ namespace UnityEngine
 		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * radius * 2f; }
 	}
 
+	/// <summary>Unity's default capsule: radius 0.5, height 2, upright.</summary>
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Capsule(radius, height, direction); }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(1f, 2f, 1f); }
 	}
 
-	/// <summary>No meshes here: the shape is the stand-in-only localBounds (a unit box unless set).</summary>
-	public class MeshCollider : Collider
-	{
-		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = localBounds.center; s = localBounds.size; }
-	}
-
-	/// <summary>Move shifts the transform (no collision response); isGrounded = a solid collider right below after Move.</summary>
+	/// <summary>An upright capsule of radius 0.5 (Unity's default); Move shifts the transform (no collision response).</summary>
 	public class CharacterController : Collider
 	{
 		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Capsule(radius, height, 1); }
+		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(1f, Math.Max(height, 1f), 1f); }
 
 		public void Move(Vector3 motion)
 		{
 			transform.position += motion;
-			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-			Bounds b = bounds;
-			isGrounded = false;
-			foreach (Collider c in all)
-			{
-				if (c == this || !c.Live || c.isTrigger) continue;
-				Bounds o = c.bounds;
-				if (o.max.y <= b.min.y + 0.01f && o.max.y >= b.min.y - 0.05f && o.min.x <= b.max.x && o.max.x >= b.min.x && o.min.z <= b.max.z && o.max.z >= b.min.z)
-					isGrounded = true;
-			}
-		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(speed * Time.deltaTime + Physics.gravity * Time.deltaTime);
-			return isGrounded;
 		}
 	}
 }

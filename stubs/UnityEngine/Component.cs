@@ -11,18 +11,15 @@ namespace UnityEngine
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
 		public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-		public string tag { get => go.tag; set => go.tag = value; }
 		public bool CompareTag(string tag) => go.CompareTag(tag);
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
 
 		// Engine hooks: added to / removed from its GameObject; its GameObject became active / inactive in the hierarchy.
 		internal virtual void Attached() { }
@@ -67,7 +64,6 @@ namespace UnityEngine
 				EnabledChanged();
 			}
 		}
-		public bool isActiveAndEnabled => en && go != null && go.activeInHierarchy;
 		internal virtual void EnabledChanged() { }
 	}
 }

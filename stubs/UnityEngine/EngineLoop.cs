@@ -15,7 +15,7 @@ namespace UnityEngine
 		{
 			internal MonoBehaviour owner;
 			internal string method;
-			internal float due, repeat;
+			internal float due;
 		}
 
 		internal static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
@@ -38,8 +38,6 @@ namespace UnityEngine
 			try
 			{
 				Time.frameCount++;
-				Time.unscaledDeltaTime = dt;
-				Time.unscaledTime += dt;
 				float scaled = Math.Min(dt, Time.maximumDeltaTime) * Time.timeScale;
 				Time.time += scaled;
 				Time.deltaTime = scaled;
@@ -50,7 +48,6 @@ namespace UnityEngine
 				while (Time.fixedDeltaTime > 0f && fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
 				{
 					fixedAccumulator -= Time.fixedDeltaTime;
-					Time.fixedTime += Time.fixedDeltaTime;
 					ForEachEnabled("FixedUpdate");
 					Physics.Simulate(Time.fixedDeltaTime);
 				}
@@ -114,8 +111,7 @@ namespace UnityEngine
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (!invokes.Contains(i) || Time.time < i.due) continue;
-				if (i.repeat > 0f) i.due += i.repeat;
-				else invokes.Remove(i);
+				invokes.Remove(i);
 				if (!i.owner.destroyed) Messages.Send(i.owner, i.method);
 			}
 		}
@@ -125,10 +121,10 @@ namespace UnityEngine
 			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in coroutines)
-				if (c.owner == (object)owner && (routine == null || c.root == routine)) c.done = true;
+				if (c.owner == (object)owner) c.done = true;
 		}
 
 		static void RunCoroutines(bool endOfFrame)

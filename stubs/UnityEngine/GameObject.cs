@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal bool activeSelfField = true, dontDestroyOnLoad;
 		Transform trans;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;

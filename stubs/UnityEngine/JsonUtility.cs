@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: JsonUtility on Newtonsoft.Json with Unity's rules - public and [SerializeField] fields only (no properties),
-// arrays/List<T>, nested [Serializable] types, enums as numbers (names accepted on read), UnityEngine.Object references left out.
+// Stand-in for the Unity engine: JsonUtility reading on Newtonsoft.Json with Unity's rules - public and [SerializeField] fields only (no properties),
+// arrays/List<T>, nested [Serializable] types, enums as numbers or names, UnityEngine.Object references left out.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -51,16 +51,7 @@ namespace UnityEngine
 			ContractResolver = new UnityFieldResolver(),
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
 			ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
-			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 		};
-
-		public static string ToJson(object obj) => ToJson(obj, false);
-
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null) return "";
-			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
-		}
 
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 

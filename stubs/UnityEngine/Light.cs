@@ -1,13 +1,10 @@
-// Stand-in for the Unity engine: Light keeps its settings (color, intensity, range, render mode, culling mask, type); nothing is lit.
+// Stand-in for the Unity engine: Light keeps its settings (color, intensity, range, render mode, culling mask); nothing is lit.
 namespace UnityEngine
 {
-	public enum LightRenderMode { Auto = 0, ForcePixel = 1, ForceVertex = 2 }
-
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
+	public enum LightRenderMode { Auto = 0 }
 
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;

@@ -33,7 +33,7 @@ namespace UnityEngine
 		internal override void HierarchyDeactivated()
 		{
 			Disable();
-			EngineLoop.StopCoroutines(this, null);
+			EngineLoop.StopCoroutines(this);
 		}
 		internal override void EnabledChanged()
 		{
@@ -62,19 +62,16 @@ namespace UnityEngine
 		}
 
 		// ---- Invoke ----
-		public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		public void Invoke(string methodName, float time)
 		{
 			if (Messages.Find(GetType(), methodName) == null)
 			{
 				Console.WriteLine("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
 				return;
 			}
-			EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+			EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = methodName, due = Time.time + time });
 		}
-		public void CancelInvoke() => EngineLoop.CancelInvokes(this, null);
 		public void CancelInvoke(string methodName) => EngineLoop.CancelInvokes(this, methodName);
-		public bool IsInvoking() => EngineLoop.invokes.Exists(i => i.owner == (object)this);
 		public bool IsInvoking(string methodName) => EngineLoop.invokes.Exists(i => i.owner == (object)this && i.method == methodName);
 
 		// ---- Coroutines ----
@@ -85,25 +82,12 @@ namespace UnityEngine
 				Console.WriteLine("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this, root = routine };
+			var c = new Coroutine { owner = this };
 			c.stack.Push(routine);
 			EngineLoop.coroutines.Add(c);
 			EngineLoop.Advance(c);
 			return c;
 		}
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName);
-			return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.done = true;
-		}
-		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, routine);
-		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
-
-		public static void print(object message) => Console.WriteLine(message);
 	}
 
 	// Finds Unity messages by name like the engine: instance methods of any access, most derived declaration first.

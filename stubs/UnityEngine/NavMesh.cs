@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+	public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
 	public sealed class NavMeshPath
 	{
@@ -11,13 +11,11 @@ namespace UnityEngine
 
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
 		public Vector3[] corners => (Vector3[])points.Clone();
-		public void ClearCorners() { points = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
 		internal void Set(Vector3[] p, NavMeshPathStatus s) { points = p; status = s; }
 	}
 
 	public static class NavMesh
 	{
-		public const int AllAreas = -1;
 		static readonly string[] areas = { "Walkable", "Not Walkable", "Jump" };
 
 		public static int GetAreaFromName(string areaName) => Array.IndexOf(areas, areaName);
@@ -25,7 +23,7 @@ namespace UnityEngine
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
 		{
 			// the whole ground is area 0 ("Walkable")
-			if ((areaMask & 1) == 0) { path.ClearCorners(); return false; }
+			if ((areaMask & 1) == 0) { path.Set(new Vector3[0], NavMeshPathStatus.PathInvalid); return false; }
 			path.Set(new[] { sourcePosition, targetPosition }, NavMeshPathStatus.PathComplete);
 			return true;
 		}

@@ -35,17 +35,12 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
 		// ---- Instantiate ----
-		public static Object Instantiate(Object original) => Clone(original, null, null, null, true);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation, null, true);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, position, rotation, parent, true);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, null, null, parent, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, null, null, parent, instantiateInWorldSpace);
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null, true);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation, null, true);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, position, rotation, parent, true);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, null, null, parent, false);
+		public static Object Instantiate(Object original) => Clone(original, null, null);
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
-		static Object Clone(Object original, Vector3? pos, Quaternion? rot, Transform parent, bool worldStays)
+		static Object Clone(Object original, Vector3? pos, Quaternion? rot)
 		{
 			if (!Alive(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -67,8 +62,6 @@ namespace UnityEngine
 			t.localPosition = srcGo.transform.position;
 			t.localRotation = srcGo.transform.rotation;
 			t.localScale = srcGo.transform.lossyScale;
-			if (parent != null)
-				t.SetParentQuiet(parent, worldStays);
 			if (pos.HasValue) t.position = pos.Value;
 			if (rot.HasValue) t.rotation = rot.Value;
 			if (root.activeInHierarchy)
@@ -175,9 +168,7 @@ namespace UnityEngine
 				EngineLoop.pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 		public static void DestroyObject(Object obj) => Destroy(obj, 0f);
-		public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
-		public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (!Alive(obj)) return;
 			if (obj is GameObject go) go.DestroyNow();

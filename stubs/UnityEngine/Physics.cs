@@ -6,18 +6,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+	public enum RigidbodyInterpolation { None }
 
 	public class Rigidbody : Component
 	{
 		internal static readonly List<Rigidbody> all = new List<Rigidbody>();
 
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 		public RigidbodyInterpolation interpolation { get; set; }
-		public Vector3 position { get => transform.position; set => transform.position = value; }
 
 		internal override void Attached() => all.Add(this);
 		internal override void Removed() => all.Remove(this);
@@ -26,25 +24,16 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody => collider?.attachedRigidbody;
-		public GameObject gameObject => collider?.gameObject;
-		public Transform transform => collider?.transform;
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
-		public Transform transform => collider?.transform;
-		public Rigidbody rigidbody => collider?.attachedRigidbody;
 	}
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+		public static Vector3 gravity { get; } = new Vector3(0f, -9.81f, 0f);
 
 		static readonly HashSet<long> ignored = new HashSet<long>();
 		static Dictionary<long, bool> contacts = new Dictionary<long, bool>();   // pair -> is trigger contact
@@ -55,13 +44,11 @@ namespace UnityEngine
 			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
 		{
 			if (ignore) ignored.Add(Key(collider1, collider2));
 			else ignored.Remove(Key(collider1, collider2));
 		}
-		public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => ignored.Contains(Key(collider1, collider2));
 
 		internal static void Clear()
 		{
@@ -77,7 +64,7 @@ namespace UnityEngine
 			foreach (Rigidbody rb in Rigidbody.all.ToArray())
 			{
 				if (rb.isKinematic || rb.destroyed || !rb.gameObject.activeInHierarchy) continue;
-				if (rb.useGravity) rb.velocity += gravity * dt;
+				rb.velocity += gravity * dt;
 				rb.transform.position += rb.velocity * dt;
 			}
 			Collider[] cols = Collider.all.FindAll(c => c.Live).ToArray();
@@ -146,10 +133,7 @@ namespace UnityEngine
 					if (mb.awoken && !mb.destroyed && go.activeInHierarchy) Messages.Send(mb, message, arg);
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(origin, direction, out RaycastHit hit, float.PositiveInfinity, DefaultRaycastLayers);
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask = DefaultRaycastLayers) => Raycast(origin, direction, out RaycastHit hit, maxDistance, layerMask);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) => Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = default(RaycastHit);
 			Vector3 dir = direction.normalized;
@@ -160,20 +144,19 @@ namespace UnityEngine
 			{
 				if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				Bounds b = c.bounds;
-				if (!Slab(origin, dir, b.min, b.max, out float t, out Vector3 normal) || t > best) continue;
+				if (!Slab(origin, dir, b.min, b.max, out float t) || t > best) continue;
 				best = t;
 				any = true;
-				hitInfo = new RaycastHit { point = origin + dir * t, normal = normal, distance = t, collider = c };
+				hitInfo = new RaycastHit { point = origin + dir * t };
 			}
 			return any;
 		}
 
 		// Ray against an axis-aligned box; a ray starting inside the box does not hit it (as in Unity).
-		static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter, out Vector3 normal)
+		static bool Slab(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter)
 		{
 			tEnter = float.NegativeInfinity;
 			float tExit = float.PositiveInfinity;
-			normal = Vector3.zero;
 			for (int axis = 0; axis < 3; axis++)
 			{
 				if (Math.Abs(d[axis]) < 1e-8f)
@@ -183,12 +166,7 @@ namespace UnityEngine
 				}
 				float t1 = (min[axis] - o[axis]) / d[axis], t2 = (max[axis] - o[axis]) / d[axis];
 				float near = Math.Min(t1, t2), far = Math.Max(t1, t2);
-				if (near > tEnter)
-				{
-					tEnter = near;
-					normal = Vector3.zero;
-					normal[axis] = d[axis] > 0f ? -1f : 1f;
-				}
+				tEnter = Math.Max(tEnter, near);
 				tExit = Math.Min(tExit, far);
 			}
 			return tEnter >= 0f && tEnter <= tExit;

@@ -14,17 +14,6 @@ namespace UnityEngine
 
 		public static Object Load(string path) => registry.TryGetValue(path, out Object o) ? o : null;
 
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			if ((object)o == null || systemTypeInstance.IsInstanceOfType(o)) return o;
-			// a prefab path asked for one of its components
-			if (o is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
-			return null;
-		}
-
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-
 		// The registered asset stays available: the stand-in cannot read it back from disk.
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static void UnloadUnusedAssets() { }

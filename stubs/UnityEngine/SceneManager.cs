@@ -8,13 +8,6 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
 
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool IsValid() => name != null;
-	}
-
 	public static class SceneManager
 	{
 		class Entry
@@ -25,7 +18,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		static readonly List<Entry> registered = new List<Entry>();
-		static readonly List<Scene> loaded = new List<Scene>();
 		static readonly List<KeyValuePair<Entry, LoadSceneMode>> pending = new List<KeyValuePair<Entry, LoadSceneMode>>();
 
 		static SceneManager() => Clear();
@@ -37,14 +29,11 @@ namespace UnityEngine.SceneManagement
 			registered.Add(new Entry { name = name, buildIndex = buildIndex, build = build });
 		}
 
-		public static int sceneCount => loaded.Count;
+		public static int sceneCount { get; private set; }
 		public static int sceneCountInBuildSettings => registered.FindAll(e => e.buildIndex >= 0).Count;
-		public static Scene GetActiveScene() => loaded[0];
 
-		public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(registered.Find(e => e.name == sceneName), sceneName, mode);
-		public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Load(registered.Find(e => e.buildIndex == sceneBuildIndex && sceneBuildIndex >= 0), "#" + sceneBuildIndex, mode);
+		public static void LoadScene(int sceneBuildIndex) => Load(registered.Find(e => e.buildIndex == sceneBuildIndex && sceneBuildIndex >= 0), "#" + sceneBuildIndex, LoadSceneMode.Single);
 
 		static void Load(Entry e, string what, LoadSceneMode mode)
 		{
@@ -67,9 +56,9 @@ namespace UnityEngine.SceneManagement
 				{
 					foreach (GameObject go in GameObject.all.ToArray())
 						if (!go.destroyed && go.transform.parentT == null && !go.dontDestroyOnLoad) Object.DestroyImmediate(go);
-					loaded.Clear();
+					sceneCount = 0;
 				}
-				loaded.Add(new Scene { name = p.Key.name, buildIndex = p.Key.buildIndex });
+				sceneCount++;
 				try
 				{
 					p.Key.build();
@@ -85,8 +74,7 @@ namespace UnityEngine.SceneManagement
 		{
 			registered.Clear();
 			pending.Clear();
-			loaded.Clear();
-			loaded.Add(new Scene { name = "Untitled", buildIndex = -1 });
+			sceneCount = 1;	// the untitled scene
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: SystemInfo (plain values of this machine), Screen (a settable resolution) and QualitySettings (kept values).
+// Stand-in for the Unity engine: SystemInfo (plain values of this machine), Screen (a fixed resolution) and QualitySettings (kept values).
 using System;
 using System.Runtime.InteropServices;
 
@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		public static string deviceModel => RuntimeInformation.OSArchitecture + " " + Environment.OSVersion.Platform;
 		public static string deviceName => Environment.MachineName;
-		public static string operatingSystem => RuntimeInformation.OSDescription;
-		public static string deviceUniqueIdentifier => Environment.MachineName + "-" + Environment.UserName;
 		// no graphics device here
 		public static int graphicsMemorySize => 0;
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
@@ -17,9 +15,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; set; } = 1920;
-		public static int height { get; set; } = 1080;
-		public static float dpi { get; set; } = 96f;
+		public static int width { get; } = 1920;
+		public static int height { get; } = 1080;
 	}
 
 	public static class QualitySettings

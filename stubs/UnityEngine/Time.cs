@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Time - the clocks that EngineLoop advances (scaled and unscaled frame time, fixed step)
+// Stand-in for the Unity engine: Time - the clocks that EngineLoop advances (scaled frame time, fixed step)
 // and the real clock since start.
 using System.Diagnostics;
 
@@ -10,10 +10,7 @@ namespace UnityEngine
 		static float scale = 1f;
 
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get => scale; set => scale = value < 0f ? 0f : value; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -22,7 +19,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f;
+			deltaTime = time = 0f;
 			frameCount = 0;
 			scale = 1f;
 			fixedDeltaTime = 0.02f;

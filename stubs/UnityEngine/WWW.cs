@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: WWW - LoadFromCacheOrDownload reads a local bundle file (see AssetBundle for the format);
-// new WWW(url[, form]) does a real HTTP GET/POST in the background; HostMap (stand-in only) sends a host name to a local address.
+// new WWW(url, form) does a real HTTP POST in the background; HostMap (stand-in only) sends a host name to a local address.
 // A coroutine that yields a WWW waits until it is done.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		// stand-in only: host name -> "127.0.0.1:PORT"
 		public static Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -23,29 +23,19 @@ namespace UnityEngine
 		byte[] data;
 		AssetBundle bundle;
 
-		public string url { get; }
 		public bool isDone => done;
-		public float progress => done ? 1f : 0f;
 		public string error => err;
-		public byte[] bytes => data ?? new byte[0];
 		public string text => data == null ? "" : Encoding.UTF8.GetString(data);
 		public AssetBundle assetBundle => bundle;
 		public override bool keepWaiting => !done;
 
-		WWW(string url, bool local) { this.url = url; }
-
-		public WWW(string url) : this(url, (WWWForm)null) { }
+		WWW() { }
 
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
-			HttpRequestMessage req = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, Map(url));
-			if (form != null)
-			{
-				req.Content = new ByteArrayContent(form.data);
-				foreach (KeyValuePair<string, string> h in form.headers)
-					req.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(h.Value);
-			}
+			HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, Map(url));
+			req.Content = new ByteArrayContent(form.data);
+			req.Content.Headers.ContentType = MediaTypeHeaderValue.Parse("application/x-www-form-urlencoded");
 			Task.Run(async () =>
 			{
 				try
@@ -78,7 +68,7 @@ namespace UnityEngine
 		// The version (cache entry) is not used: the file is read each time.
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
-			WWW w = new WWW(url, true);
+			WWW w = new WWW();
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
 			try
 			{
@@ -94,9 +84,6 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-		public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
-
-		public void Dispose() { data = null; }
 	}
 
 	public class WWWForm
@@ -105,8 +92,6 @@ namespace UnityEngine
 
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		public Dictionary<string, string> headers => new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
 
 		public byte[] data
 		{

@@ -20,16 +20,12 @@ namespace UnityEngine.Purchasing
 
 	public enum FakeStoreUIMode
 	{
-		Default,
-		StandardUser,
-		DeveloperUser
+		StandardUser
 	}
 
 	public enum ProductType
 	{
-		Consumable,
-		NonConsumable,
-		Subscription
+		Consumable
 	}
 
 	public interface IMicrosoftConfiguration
@@ -84,7 +80,7 @@ namespace UnityEngine.Purchasing
 		public bool useMockBillingSystem { get; set; }
 		public bool fetchReceiptPayloadOnPurchase { get; set; }
 
-		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+		public static ConfigurationBuilder Instance(IPurchasingModule module)
 		{
 			return new ConfigurationBuilder();
 		}
@@ -101,7 +97,7 @@ namespace UnityEngine.Purchasing
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
-			products.Add(new ProductDefinition(id, type));
+			products.Add(new ProductDefinition(id));
 			return this;
 		}
 	}

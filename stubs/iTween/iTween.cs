@@ -1,4 +1,4 @@
-// Stand-in for iTween (iTween): MoveTo (keys position, speed or time, oncomplete; linear easing only) adds an iTween component that moves the object over frames and then calls the oncomplete method by name on the object's components; Stop removes the object's tweens.
+// Stand-in for iTween (iTween): MoveTo (keys position, speed, oncomplete; linear easing only) adds an iTween component that moves the object over frames and then calls the oncomplete method by name on the object's components; Stop removes the object's tweens.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
 	Vector3 from;
 	Vector3 to;
 	float speed;
-	float time = -1;
+	float time;
 	float passed;
 	string oncomplete;
 	bool started;
@@ -24,14 +24,7 @@ public class iTween : MonoBehaviour
 		Stop(target);
 		iTween tween = target.AddComponent<iTween>();
 		tween.to = (Vector3)args["position"];
-		if (args.ContainsKey("speed"))
-		{
-			tween.speed = Convert.ToSingle(args["speed"]);
-		}
-		if (args.ContainsKey("time"))
-		{
-			tween.time = Convert.ToSingle(args["time"]);
-		}
+		tween.speed = Convert.ToSingle(args["speed"]);
 		tween.oncomplete = args["oncomplete"] as string;
 	}
 
@@ -54,10 +47,7 @@ public class iTween : MonoBehaviour
 		{
 			started = true;
 			from = transform.position;
-			if (time < 0)
-			{
-				time = speed > 0 ? Vector3.Distance(from, to) / speed : 0;
-			}
+			time = speed > 0 ? Vector3.Distance(from, to) / speed : 0;
 		}
 		passed += Time.deltaTime;
 		float fraction = time > 0 ? Mathf.Clamp01(passed / time) : 1;

@@ -1,4 +1,4 @@
-// Stand-in for USSequencer (WellFired uSequencer): plays for Duration seconds over frames (RunningTime follows Time.deltaTime), then raises PlaybackFinished; Stop raises PlaybackStopped. No tracks or timelines are kept.
+// Stand-in for USSequencer (WellFired uSequencer): plays for Duration seconds over frames (its running time follows Time.deltaTime), then raises PlaybackFinished; Stop raises PlaybackStopped. No tracks or timelines are kept.
 using System;
 using UnityEngine;
 
@@ -10,18 +10,18 @@ namespace WellFired
 		public Action<USSequencer> PlaybackFinished;
 		public Action<USSequencer> PlaybackStopped;
 
-		public float RunningTime { get; private set; }
-		public bool IsPlaying { get; private set; }
+		float runningTime;
+		bool isPlaying;
 
 		public void Play()
 		{
-			IsPlaying = true;
+			isPlaying = true;
 		}
 
 		public void Stop()
 		{
-			IsPlaying = false;
-			RunningTime = 0;
+			isPlaying = false;
+			runningTime = 0;
 			if (PlaybackStopped != null)
 			{
 				PlaybackStopped(this);
@@ -35,20 +35,20 @@ namespace WellFired
 
 		public void SetPlaybackTime(float time)
 		{
-			RunningTime = time;
+			runningTime = time;
 		}
 
 		void Update()
 		{
-			if (!IsPlaying)
+			if (!isPlaying)
 			{
 				return;
 			}
-			RunningTime += Time.deltaTime;
-			if (RunningTime >= Duration)
+			runningTime += Time.deltaTime;
+			if (runningTime >= Duration)
 			{
-				RunningTime = Duration;
-				IsPlaying = false;
+				runningTime = Duration;
+				isPlaying = false;
 				if (PlaybackFinished != null)
 				{
 					PlaybackFinished(this);
