@@ -85,8 +85,10 @@ namespace Ire
 			}
 		}
 
+		// A member of the group was hit: the whole group fights back.
 		public void Hit(float remainHp)
 		{
+			StartCombat();
 		}
 
 		// A monster of the group killed itself: the others that are still out play the
