@@ -1,5 +1,5 @@
 // `data [item N] [monster N] [level N] [exp N] [box N]`: loads the game data through the bundles and through a
-// ComSDataPrefabList, prints the tables and the lookups asked for, the resource reference counts and the time since launch.
+// ComSDataPrefabList, prints the tables, a bundle unloaded and loaded again, the lookups asked for, the resource reference counts and the time since launch.
 using System;
 using System.Collections.Generic;
 using Ire;
@@ -18,9 +18,16 @@ public static class DataCommand
 			+ ", in " + Host.GameData + ": " + ResourcesMgr.GetAllAssetBundle(Host.GameData).Length);
 		Console.WriteLine("loading " + Host.DefaultData + " again (kept once): same object " + ReloadKeepsBundle());
 
+		Console.WriteLine("== unloading " + Host.GameData + ", then loading it again");
+		PrintAsset(Host.GameData, "SystemData_NPC");
+		ResourcesMgr.UnloadAssetBundle(Host.GameData);
+		PrintAsset(Host.GameData, "SystemData_NPC");
+		Host.Load(Host.GameData);
+		PrintAsset(Host.GameData, "SystemData_NPC");
+
 		Console.WriteLine("== missing bundle");
 		Host.Load("missing.telrenix");
-		Console.WriteLine("GetAssetBundle(missing.telrenix) -> " + (ResourcesMgr.GetAssetBundle("missing.telrenix", "SystemData_Item") == null ? "null" : "asset"));
+		PrintAsset("missing.telrenix", "SystemData_Item");
 
 		Console.WriteLine("== tables from a ComSDataPrefabList");
 		GameObject prefabs = BuildPrefabList();
@@ -44,6 +51,12 @@ public static class DataCommand
 		UnityEngine.Object before = ResourcesMgr.GetAssetBundle(Host.DefaultData, "SystemData_Item");
 		Host.Load(Host.DefaultData);
 		return before == ResourcesMgr.GetAssetBundle(Host.DefaultData, "SystemData_Item");
+	}
+
+	static void PrintAsset(string bundle, string name)
+	{
+		UnityEngine.Object asset = ResourcesMgr.GetAssetBundle(bundle, name);
+		Console.WriteLine("GetAssetBundle(" + bundle + ", " + name + ") -> " + (asset == null ? "null" : asset.name + " (instance " + asset.GetInstanceID() + ")"));
 	}
 
 	static void PrintCounts(SystemDataMgr d)

@@ -72,6 +72,7 @@ public static class DebugCommand
 			Console.Write(menu.Dump());
 
 			Console.WriteLine("== C# console");
+			Pick(menu, "C# Console/Method Exec", null);
 			if (!DebugCommandExecutor.CommandStringTerminated(command))
 				Console.WriteLine("(the command does not end with ';': the menu keeps it and runs nothing)");
 			Pick(menu, "C# Console/Method Exec", command);

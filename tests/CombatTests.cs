@@ -175,7 +175,7 @@ public class CombatTests
 	}
 
 	[Fact]
-	public void Q8_a_dying_monster_tells_its_spawner_die_then_end_after_the_death_animation()
+	public void A_dying_monster_tells_its_spawner_die_then_end_after_the_death_animation()
 	{
 		Fresh();
 		MonsterController a = Goblin(Vector3.zero, 0f, TeamType.Red);

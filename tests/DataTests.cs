@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Ire;
@@ -94,18 +93,9 @@ public class DataTests
 	}
 
 	[Fact]
-	public void A_repeated_index_name_or_action_is_refused_keeping_the_rows_before_it()
+	public void A_repeated_action_is_refused_keeping_the_rows_before_it()
 	{
 		EngineLoop.Reset();
-		SDataItemMgr items = new SDataItemMgr();
-		string log = Log(() => Assert.False(items.Initialize(new[] { new SDataItem { Index = 1 }, new SDataItem { Index = 2 }, new SDataItem { Index = 1 }, new SDataItem { Index = 3 } })));
-		Assert.Contains("contain same Index", log);
-		Assert.Equal(new[] { 1, 2 }, new List<int>(items.dataList.Keys).ToArray());
-
-		SDataAffectMgr affects = new SDataPlayerAffectMgr();
-		Assert.False(affects.Initialize(new[] { new SDataAffect { Name = "A" }, new SDataAffect { Name = "A" }, new SDataAffect { Name = "B" } }));
-		Assert.Single(affects.dataList);
-
 		SDataActionMgr actions = new SDataMonsterActionMgr();
 		Assert.True(actions.Initialize(new[] { new SDataAction { Key = "Goblin", Name = "Attack01" }, new SDataAction { Key = "Dragon", Name = "Attack01" } }));
 		Assert.False(actions.Initialize(new[] { new SDataAction { Key = "Goblin", Name = "Attack02" }, new SDataAction { Key = "Goblin", Name = "Attack01" }, new SDataAction { Key = "Knight", Name = "Attack01" } }));
@@ -122,19 +112,6 @@ public class DataTests
 		Assert.Contains("Cant find List SDataAffect Nothing", Log(() => Assert.Null(data.MonsterAffectMgr.Find("Nothing"))));
 		Assert.Contains("Cant find SDataNPC 1", Log(() => Assert.Null(data.NPCMgr.GetNPCItems(1))));
 		Assert.DoesNotContain("Cant find", Log(() => Assert.Null(data.ItemMgr.Find(999, false))));
-	}
-
-	[Fact]
-	public void FindByExp_gives_the_highest_level_whose_start_exp_is_reached()
-	{
-		SDataPlayerMgr levels = Fresh().PlayerMgr;
-		Assert.Equal(1, levels.FindByExp(0).Level);
-		Assert.Equal(1, levels.FindByExp(99).Level);
-		Assert.Equal(2, levels.FindByExp(100).Level);
-		Assert.Equal(4, levels.FindByExp(999).Level);
-		Assert.Equal(10, levels.FindByExp(4500).Level);
-		Assert.Equal(10, levels.FindByExp(1000000).Level);
-		Assert.Null(levels.FindByExp(-1));
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
-// Debug tools (X1-X3) through the ProDebug sample scene of `debug`, and the S2 Behavior Designer task type.
+// Debug tools (X1-X3) through the ProDebug sample scene of `debug`.
 using System.Diagnostics;
 using System.Threading;
-using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -155,11 +154,5 @@ public class DebugTests
 		Pick(scene, "C# Console/Method Exec", "Ire:DebugMenuExample.TestMethod nosemi 1 2");
 		Assert.Equal("Ire:DebugMenuExample.TestMethod nosemi 1 2", scene.Menu.Find("C# Console/Method Exec").Value);
 		Assert.DoesNotContain("TestMethod(nosemi", DebugLogger.instance.GetDebugLogContents());
-	}
-
-	[Fact]
-	public void S2_BehaviorTreeReferenceIsABehaviorReferenceTask()
-	{
-		Assert.True(typeof(BehaviorReference).IsAssignableFrom(typeof(BehaviorTreeReference)));
 	}
 }

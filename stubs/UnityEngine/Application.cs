@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application paths (streamingAssetsPath = the repo's StreamingAssets/, persistentDataPath under the temp dir), platform, frame rate.
+// Stand-in for the Unity engine: Application paths (streamingAssetsPath = the repo's StreamingAssets/, persistentDataPath under the temp dir), platform, frame rate; OpenURL opens no browser, it logs the URL.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -52,5 +52,10 @@ namespace UnityEngine
 			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
 		public static int targetFrameRate { get; set; } = -1;
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("Application.OpenURL: " + url);
+		}
 	}
 }
