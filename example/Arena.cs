@@ -1,5 +1,6 @@
 // The training ground before the quest: a small scene built in code where the player's attacks, buffs, groggy,
-// stamina, rage, a dying monster, HP orbs, the death zone and the tombstone play through the game's own code.
+// abnormal states, stamina, rage, a dying monster, falling and self destruction, HP orbs, the death zone and the
+// tombstone play through the game's own code.
 // Every "> arena: " line reports a value the game computed. Needs Host.Setup() and Prefabs.Register() first.
 using System;
 using System.Collections.Generic;
@@ -9,15 +10,6 @@ using UnityEngine;
 public static class Arena
 {
 	const float Frame = 1f / 30f;
-
-	// the spawner a monster reports its death to
-	public class Told : Spawner
-	{
-		public override GameObject Spawn() { return null; }
-		public override void OnSpawnedDie() { Say("spawner of " + name + " told: died"); }
-		public override void OnSpawnedEnd() { Say("spawner of " + name + " told: death ended"); }
-		public override void DropBodyParts(BodyParts parts, Vector3 pos) { Say("spawner of " + name + " told: drop body part " + parts); }
-	}
 
 	static List<GameObject> roots = new List<GameObject>();
 	static List<MoveController> watched = new List<MoveController>();
@@ -36,15 +28,15 @@ public static class Arena
 			hit ? m.CharacterAnimation.animator.GetCurrentAnimatorStateInfo(0).normalizedTime : float.MaxValue };
 	}
 
-	static string State(MoveController m)
+	public static string State(MoveController m)
 	{
 		return m.CharacterAnimation == null ? "" : MecanimStates.GetStateName(m.CharacterAnimation.GetCurrentStateNameHash());
 	}
 
-	// Steps the frames and prints every change of the watched values, with the time into the happening.
-	static void Watch(string what, int frames, Action each = null)
+	// Steps the frames (until done, if given) and prints every change of the watched values, with the time into the happening.
+	static void Watch(string what, int frames, Action each = null, Func<bool> done = null)
 	{
-		for (int f = 1; f <= frames; f++)
+		for (int f = 1; f <= frames && (done == null || !done()); f++)
 		{
 			List<float[]> before = watched.ConvertAll(Values);
 			if (each != null)
@@ -85,7 +77,6 @@ public static class Arena
 			adjust(mc);
 		}
 		go.SetActive(true);
-		mc.Spawner = Root(new GameObject(name), pos, 0f).AddComponent<Told>();
 		watched.Add(mc);
 		return mc;
 	}
@@ -172,6 +163,32 @@ public static class Arena
 		Say("Break Part_Attack: part " + part.part + " shown " + part.IsOn);
 		Say(g.name + " groggy released after " + Until(() => !g.Status.IsGroggy) + ", state " + State(g));
 
+		// hits carrying the player's abnormal type fill the goblin's gauge of that type until its affect starts
+		MonsterController b = Character<MonsterController>("Monster/Goblin", "Goblin B", new Vector3(-10f, 0f, 1.5f), 180f, m =>
+		{
+			m.GetComponent<HP>().maxHealth = 50000f;
+			m.maxGroggy = 1e6f;
+			foreach (Status.AbnormalStatus entry in m.GetComponent<Status>().abnormalStatus)
+			{
+				entry.maxValue = 300f;
+			}
+		});
+		Stand(p, new Vector3(-10f, 0f, 0f));
+		foreach (AbnormalType type in new AbnormalType[] { AbnormalType.Stun, AbnormalType.Weak, AbnormalType.Poison, AbnormalType.Explosion })
+		{
+			p.abnormalType = type;
+			Abnormal gauge = b.Status.GetAbnormal(type);
+			hits = Attack(p, () => gauge.GetAffectData() != null);
+			Say(b.name + " " + type + " after " + hits + " attacks: active " + gauge.IsActivate + ", state " + State(b));
+			if (type == AbnormalType.Weak)
+			{
+				p.CharacterAnimation.animator.Play("Base Layer.Attack", 0);
+			}
+			Watch(type + " lasting", 300, null, () => !gauge.IsActivate);
+			Say(b.name + " " + type + " over: state " + State(b) + ", attack " + b.GetAttackPower());
+		}
+		p.abnormalType = AbnormalType.None;
+
 		// stamina and rage
 		Stamina st = p.GetComponent<Stamina>();
 		Say("stamina spent 1200: " + st.Resume(1200f) + ", left " + st.stamina + ", exhausted " + st.IsExhausted());
@@ -199,6 +216,7 @@ public static class Arena
 			a.CharacterAnimation.animator.Play("Base Layer.Attack", 0);
 			Watch(a.name + " state Attack", 40);
 		}
+		// the player's HPRecover row: its HP orbs fly out and heal
 		GameObject orbs = Root(new GameObject("HPOrbs"), Vector3.zero, 0f);
 		orbs.SetActive(false);
 		orbs.tag = "Particle";
@@ -207,14 +225,28 @@ public static class Arena
 		orbs.AddComponent<ObjectDestructor>();
 		new GameObject("Orb").AddComponent<Orb>().transform.parent = orbs.transform;
 		Resources.Register("Particle/HPOrbs", orbs);
-		SDataAffect data30 = new SDataAffect { Name = "HPRecover", Type = AffectType.HPRecover, AttackRate = 3000, NumDot = 1, EffectName = "HPOrbs" };
-		data30.Init(a);
+		SDataAffect recover = p.GetAffect("HPRecover");
+		recover.Init(p);
 		Affect_HPRecover heal = new Affect_HPRecover();
-		heal.Init(a, p, ActionType.One, data30, Vector3.zero);
+		heal.Init(p, p, ActionType.None, recover, Vector3.zero);
 		p.AddAffect(heal);
-		Watch("HPRecover 30%", 1);
-		Say("HPRecover 30% of " + p.HP.maxHealth + ": " + UnityEngine.Object.FindObjectsOfType<Orb>().Length + " orbs fly out");
+		Watch("HPRecover", 1);
+		Say("HPRecover: " + UnityEngine.Object.FindObjectsOfType<Orb>().Length + " orb(s) fly out");
 		Watch("HP orb picked up", 120);
+
+		// the player's Fall and KillMySelf rows on goblins that carry an Explosive
+		foreach (string row in new string[] { "Fall", "KillMySelf" })
+		{
+			MonsterController f = Character<MonsterController>("Monster/Goblin", "Goblin " + row, new Vector3(row == "Fall" ? -5f : 5f, 0f, -10f), 0f, m =>
+			{
+				m.gameObject.AddComponent<Exploder.ExploderObject>();
+				m.gameObject.AddComponent<Explosive>();
+			});
+			Affect affect = row == "Fall" ? new Affect_Fall() : (Affect)new Affect_KillMySelf();
+			affect.Init(p, f, ActionType.None, p.GetAffect(row), Vector3.zero);
+			f.AddAffect(affect);
+			Watch(row, 2);
+		}
 
 		// a monster walks into the death zone
 		GameObject zone = Root(new GameObject("DeathZone"), new Vector3(-20f, 0f, 0f), 0f);

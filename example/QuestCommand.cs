@@ -16,11 +16,11 @@ public static class QuestCommand
 	{
 		public GameMgr Gm;
 		public PlayerSpawner PlayerSpawner;
-		public Mother Goblins, Boss, Allies, Rivals, Wave, Stones;
-		public Trigger GoblinZone, BossZone, BoxZone, PickerZone, AllyZone, RivalZone, WaveZone, DoorZone;
+		public Mother Goblins, Boss, Allies, Rivals, Wave, Stones, Guard;
+		public Trigger GoblinWatchZone, GoblinZone, BossZone, BoxZone, PickerZone, AllyZone, RivalZone, WaveZone, DoorZone;
 		public MonsterSpawner[] GoblinSpawners;
 		public BossSpawner BossSpawner;
-		public MonsterSpawner Minion;
+		public MonsterSpawner Minion, GuardSpawner;
 		public ItemSpawner Box;
 		public QuestCompanionSpawner Companion;
 		public CorruptSpawner Rival;
@@ -47,6 +47,7 @@ public static class QuestCommand
 			return;
 		}
 		// the training ground first (combat up close), then a fresh world for the quest
+		UnityEngine.Random.InitState(7);
 		Host.Setup();
 		Prefabs.Register();
 		Arena.Run();
@@ -70,7 +71,7 @@ public static class QuestCommand
 		Transform parry = ((GameObject)Resources.Load("Particle/Parry_Success_01")).transform;
 		Resources.Register("Monster/Knight", Prefabs.Character<ActorController>("Knight", "Knight", TeamType.Blue, "Untagged", new Transform[] { parry }));
 		// inspector values of the prefabs: each monster's tribe, a hero stronger than one goblin, a dragon that
-		// calls for help as it enters
+		// calls for help as it enters, goes groggy before it dies and has a breakable head
 		foreach (SDataMonster m in SystemDataMgr.Instance.MonsterMgr.dataList.Values)
 		{
 			MonsterController mc = ((GameObject)Resources.Load("Monster/" + m.Resource)).GetComponent<MonsterController>();
@@ -88,6 +89,12 @@ public static class QuestCommand
 		}
 		BossController dragon = ((GameObject)Resources.Load("Monster/Dragon")).GetComponent<BossController>();
 		dragon.mecanimEventData.Add(dragon.GetComponentInChildren<Animator>(true).runtimeAnimatorController, "Base Layer.Encounter", 0.5f, "Summon", "");
+		dragon.GetComponent<HP>().maxHealth = 3000f;
+		dragon.maxGroggy = 800f;
+		GameObject head = new GameObject("Head");
+		head.transform.parent = dragon.transform;
+		head.transform.localPosition = new Vector3(0f, 2f, 1f);
+		head.AddComponent<BreakablePart>().part = BodyParts.Head;
 		KeepPrefabs();
 		GameCore.IsInitialized = true;
 		GameMgr.curQuestIndex = 1;
@@ -222,25 +229,28 @@ public static class QuestCommand
 		respawn.AddComponent<RespawnTrigger>();
 		Scene.RespawnPoint = respawn.transform;
 
-		// goblins: four spawners started four ways, two goblins drop loot
+		// goblins: four spawners started four ways (waiting and patrolling ones by a zone before the fight), two drop loot
 		GameObject goblins = Root("Mother_Goblins", new Vector3(0f, 0f, 25f));
 		Scene.Goblins = goblins.AddComponent<Mother>();
 		Scene.Goblins.is_key = true;
 		string[] ways = { "OnAttack", "OnWait", "OnEncounter", "OnPatrol" };
 		Scene.GoblinSpawners = new MonsterSpawner[4];
-		List<ComponentBinding> goblinBindings = new List<ComponentBinding>();
+		List<ComponentBinding> goblinBindings = new List<ComponentBinding>(), watchBindings = new List<ComponentBinding>();
 		for (int i = 0; i < 4; i++)
 		{
 			MonsterSpawner ms = Spawner<MonsterSpawner>(goblins, "Goblin_" + ways[i], new Vector3(-4.5f + 3f * i, 0f, 4f));
 			ms.monster_index = new int[] { 1001, 1002, 1003, 1004 };
 			ms.SetDropItems(i < 2 ? new DropData[] { new DropData { index = 30001 + i, count = 1 } } : null);
-			goblinBindings.Add(Bind(ms, ways[i]));
+			(i % 2 == 0 ? goblinBindings : watchBindings).Add(Bind(ms, ways[i]));
 			Scene.GoblinSpawners[i] = ms;
 		}
 		Scene.GoblinSpawners[3].patrolPoints = new GameObject[] { Child(goblins, "Patrol_A", new Vector3(6f, 0f, 6f)), Child(goblins, "Patrol_B", new Vector3(6f, 0f, 0f)) };
 		Scene.GoblinZone = Zone(Child(goblins, "Zone", Vector3.zero), 6f);
 		goblinBindings.Add(Bind(Scene.GoblinZone, "End"));
 		Scene.GoblinZone.InTrigger = goblinBindings.ToArray();
+		Scene.GoblinWatchZone = Zone(Child(goblins, "WatchZone", new Vector3(0f, 0f, -11f)), 4f);
+		watchBindings.Add(Bind(Scene.GoblinWatchZone, "End"));
+		Scene.GoblinWatchZone.InTrigger = watchBindings.ToArray();
 
 		// treasure box: rolls box 501 per level, opened by walking up to it
 		GameObject boxZone = Root("BoxTrigger", new Vector3(-8f, 0f, 34f));
@@ -293,6 +303,8 @@ public static class QuestCommand
 		ObjectSpawner barrel = Spawner<ObjectSpawner>(stones, "ObjectSpawner", new Vector3(0f, 0f, 3f));
 		barrel.prefab = Prefabs.Breakable<BreakableController>("Barrel");
 		barrel.prefab.transform.parent = prefabs.transform;
+		barrel.prefab.AddComponent<Exploder.ExploderObject>();
+		barrel.prefab.AddComponent<Explosive>();
 		Scene.Barrel = barrel;
 		Trigger stoneZone = Zone(Child(stones, "Zone", new Vector3(0f, 0f, 3f)), 4f);
 		stoneZone.InTrigger = new ComponentBinding[] { Bind(seal, "OnSpawn"), Bind(barrel, "Spawn"), Bind(stoneZone, "End") };
@@ -311,7 +323,12 @@ public static class QuestCommand
 		Scene.Door = door.AddComponent<DoorController>();
 		Scene.Door.start_state = DoorController.State.Close;
 		Scene.DoorZone = Zone(Root("DoorTrigger", new Vector3(0f, 0f, 64f)).gameObject, 4f);
-		Scene.DoorZone.InTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnOpen") };
+		// a dragon of another group waits beside the boss's zone from when the player reaches the door
+		GameObject guard = Root("Mother_Guard", new Vector3(14f, 0f, 92f));
+		Scene.Guard = guard.AddComponent<Mother>();
+		Scene.GuardSpawner = Spawner<MonsterSpawner>(guard, "GuardSpawner", Vector3.zero);
+		Scene.GuardSpawner.monster_index = new int[] { 2001, 2002, 2003, 2004 };
+		Scene.DoorZone.InTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnOpen"), Bind(Scene.GuardSpawner, "OnWait") };
 		Scene.DoorZone.OutTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnClose") };
 
 		GameObject tomb = Prefabs.Breakable<CrackTombstoneController>("CrackTombstone");
@@ -386,8 +403,9 @@ public static class QuestCommand
 	// ---------------------------------------------------------------- the player's input
 
 	static int reviveIn = -1;
+	static MoveController partShown;
 
-	// Runs frames; a revive the game asked for is pressed one second later.
+	// Runs frames; a revive the game asked for is pressed one second later, a part attack on a shown part at once.
 	public static void Step(int frames)
 	{
 		for (int i = 0; i < frames; i++)
@@ -398,6 +416,27 @@ public static class QuestCommand
 				Say("press revive");
 				Scene.Gm.MovePlayerSpanwerToRespawnPoint();
 				Scene.Gm.RevivePlayer();
+			}
+			if (partShown != null)
+			{
+				PartAttack(partShown);
+				partShown = null;
+			}
+		}
+	}
+
+	// The part attack button: the player attacks the shown part; the attack's event fires the part action.
+	static void PartAttack(MoveController owner)
+	{
+		foreach (BreakablePart part in owner.GetComponentsInChildren<BreakablePart>())
+		{
+			if (part.IsOn)
+			{
+				Say("press part attack on " + owner.name + "'s " + part.part);
+				LocalPlayer.PartAttack(part);
+				LocalPlayer.PlayAction("Part_Attack");
+				LocalPlayer.EndPart_Attack();
+				Say("part " + part.part + " shown " + part.IsOn + ", boss drop " + (Scene.BossSpawner.Items == null ? "none" : Scene.BossSpawner.Items[0].index + " x" + Scene.BossSpawner.Items[0].count));
 			}
 		}
 	}
@@ -503,6 +542,12 @@ public static class QuestCommand
 			reviveIn = 30;
 		};
 		gm.OnEventReviveComplete += () => Say("revived at " + LocalPlayer.CachedTransform.position);
+		gm.OnEventShowBreakablePart += (from, picker) =>
+		{
+			Say(from.name + " groggy, breakable part shown");
+			partShown = from;
+		};
+		gm.OnEventReleaseGroggy += from => Say(from.name + " groggy released");
 	}
 
 	public static void Begin()
@@ -533,6 +578,14 @@ public static class QuestCommand
 	{
 		Say("walk past the tip and the respawn point");
 		WalkTo(Scene.RespawnPoint.position + new Vector3(0f, 0f, 1f));
+		Say("walk into the zone before the goblins");
+		WalkTo(Scene.GoblinWatchZone.transform.position);
+		Step(30);
+		foreach (MonsterSpawner ms in Scene.GoblinSpawners)
+		{
+			MonsterController mc = Scene.Gm.Enemies.Find(e => e.Spawner == ms);
+			Say(ms.name + ": " + ms.GetState() + (mc == null ? "" : ", " + mc.name + " " + Arena.State(mc) + " at " + mc.CachedTransform.position));
+		}
 		Say("walk into the goblins' zone");
 		WalkTo(Scene.Goblins.transform.position + new Vector3(0f, 0f, -3.5f));
 		int seen = 0;
@@ -634,8 +687,15 @@ public static class QuestCommand
 		WalkTo(Scene.WaveZone.transform.position + new Vector3(0f, 0f, -4f));
 		WalkTo(Scene.WaveZone.transform.position);
 		Step(5);
-		Say(Scene.Gm.Enemies.Count + " skeleton(s) out");
+		List<MonsterController> skeletons = Scene.Gm.Enemies.FindAll(mc => Of(mc, Scene.Wave));
+		Say(skeletons.Count + " skeleton(s) out, player HP " + LocalPlayer.HP.health);
+		Step(60);
+		Say("after 2 s among them: player HP " + LocalPlayer.HP.health);
 		Fight(mc => Of(mc, Scene.Wave));
+		foreach (MonsterController mc in skeletons)
+		{
+			Say(mc.name + " alive " + mc.HP.IsAlive + ", state " + Arena.State(mc) + ", spawner " + mc.Spawner.name + " of " + mc.Spawner.GetComponentInParent<Mother>().name);
+		}
 		Say("walk up to the door");
 		WalkTo(Scene.DoorZone.transform.position);
 		Step(2);
@@ -661,12 +721,24 @@ public static class QuestCommand
 		Show("boss group done");
 		Step(60);
 		Show("1 s later");
+		foreach (MonsterController mc in Scene.Gm.Enemies)
+		{
+			Say("enemy " + mc.name + " of tribe " + mc.Tribe + ": alive " + mc.HP.IsAlive + ", state " + Arena.State(mc));
+		}
 		QuestRecorder r = Scene.Gm.Recorder;
 		Say("record: " + r.PlaySecond.ToString("0.00") + " s, deaths " + r.DieCount + ", revives " + r.ReviveCount + ", items picked " + r.PickedItems.Count + ", boxes opened " + r.OpenBoxCount);
 	}
 
 	public static void Exit()
 	{
+		Say("confirm the result");
+		Scene.Gm.OnSuccess();
+		Step(1);
+		Say("player " + Arena.State(LocalPlayer) + ", process " + Scene.Gm.CurProcess);
+		Say("exit the quest (retry)");
+		Scene.Gm.ExitQuest(true);
+		Step(1);
+		Say("quest " + Scene.Gm.questIndex + " loaded again, process " + Scene.Gm.CurProcess);
 		Say("exit the quest (next quest)");
 		Scene.Gm.ExitQuest();
 		Step(1);

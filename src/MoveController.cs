@@ -626,7 +626,7 @@ namespace Ire
 			}
 			else
 			{
-				Die();
+				Die(affect.GetDestructionType());
 			}
 		}
 
@@ -641,10 +641,11 @@ namespace Ire
 		/// </summary>
 		public void OnKilled(DestructionType type)
 		{
-			Die();
+			Die(type);
 		}
 
-		private void Die()
+		// an object carrying an Explosive breaks apart the way it was destroyed
+		private void Die(DestructionType type)
 		{
 			if (dying)
 			{
@@ -665,6 +666,12 @@ namespace Ire
 			if (characterAnimation != null)
 			{
 				characterAnimation.Die();
+			}
+			Explosive explosive = GetComponent<Explosive>();
+			if (explosive != null)
+			{
+				GameCore.LogDebug(this, "explode " + type);
+				explosive.Explode(type, cachedTransform.position, Vector3.up, null);
 			}
 			OnDie();
 			if (spawner != null)

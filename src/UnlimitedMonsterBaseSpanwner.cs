@@ -84,6 +84,7 @@ namespace Ire
         protected override void SpawnCoroutine()
         {
             controller = spawned.GetComponent<MonsterController>();
+            controller.Spawner = this;
 
             List<GameObject> detects = new List<GameObject>();
             // The spawner itself is passed as the patrol's detection target.

@@ -96,7 +96,9 @@ namespace Ire
             {
                 return;
             }
-            Pools.AddToMonsterPool(monster_prefab, cachedPosition, cachedRotation);
+            Transform t = Pools.AddToMonsterPool(monster_prefab, cachedPosition, cachedRotation);
+            if (t != null)
+                t.GetComponent<MonsterController>().LoadAdditionalData();
         }
 
         /// <summary>

@@ -195,6 +195,33 @@ public class CombatTests
 	}
 
 	[Fact]
+	public void A_dying_object_with_an_Explosive_explodes_the_way_it_was_destroyed()
+	{
+		Fresh();
+		MonsterController attacker = Goblin(Vector3.zero, 0f, TeamType.Red);
+		Func<Explosive> barrel = () =>
+		{
+			GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Monster/Goblin"));
+			go.AddComponent<Exploder.ExploderObject>();
+			Explosive explosive = go.AddComponent<Explosive>();
+			go.SetActive(true);
+			return explosive;
+		};
+
+		Explosive cut = barrel();
+		SDataAffect data = DamageData(100000);
+		data.DestructionType = DestructionType.Cut;
+		Hit(attacker, cut.GetComponent<MoveController>(), data);
+		Assert.Equal(cut.cutFragments, cut.GetComponent<Exploder.ExploderObject>().TargetFragments);
+
+		Explosive fallen = barrel();
+		Affect_Fall fall = new Affect_Fall();
+		fall.Init(attacker, fallen.GetComponent<MoveController>(), ActionType.None, new SDataAffect { Type = AffectType.Fall, NumDot = 1 }, Vector3.zero);
+		fall.Apply();
+		Assert.Equal(fallen.blastFragments, fallen.GetComponent<Exploder.ExploderObject>().TargetFragments);
+	}
+
+	[Fact]
 	public void Damage_formula_level_bands_defence_clamps_and_element()
 	{
 		Fresh();

@@ -77,6 +77,8 @@ public class DataTests
 		UnityEngine.Object asset = ResourcesMgr.GetAssetBundle(Host.GameData, "SystemData_NPC");
 		Host.Load(Host.GameData);
 		Assert.Same(asset, ResourcesMgr.GetAssetBundle(Host.GameData, "SystemData_NPC"));
+		ResourcesMgr.UnloadAssetBundle(Host.GameData);
+		Assert.Null(ResourcesMgr.GetAssetBundle(Host.GameData, "SystemData_NPC"));
 
 		string log = Log(() => Host.Load("missing.telrenix"));
 		Assert.Contains("missing.telrenix bundle download error", log);

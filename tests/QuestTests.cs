@@ -277,6 +277,18 @@ public class QuestTests : IDisposable
 	}
 
 	[Fact]
+	public void Wave_monster_reports_to_its_spawner_and_its_attack_events_hit()
+	{
+		Load();
+		QuestCommand.Begin();
+		QuestCommand.WalkTo(S.WaveZone.transform.position);
+		QuestCommand.Step(60);
+
+		Assert.NotNull(Spawned(S.WaveSpawner));
+		Assert.True(Gm.LocalPlayer.HP.NormalizedHP < 1f);
+	}
+
+	[Fact]
 	public void Q11_DeathZoneKills_FailMusic_ReviveAtTheRespawnPointOnTheGround()
 	{
 		Load();
@@ -344,6 +356,10 @@ public class QuestTests : IDisposable
 		Assert.Contains("Send_SuccessQuest quest=20001 level=1 playTime=", log);
 		Assert.True(log.IndexOf("[Mother_Boss] all spawners died") < log.IndexOf("[GameMgr] End key mother"));
 		Assert.Equal("BGM_Ending_01", AudioController.GetCurrentMusic().audioID);
+		Gm.OnSuccess();
+		QuestCommand.Step(1);
+		Assert.Equal(GameMgr.GameProcess.End, Gm.CurProcess);
+		Assert.Equal("Base Layer.Mission_Success", State(Gm.LocalPlayer));
 
 		Gm.ExitQuest(true);
 		QuestCommand.Step(1);
