@@ -16,11 +16,11 @@ public static class QuestCommand
 	{
 		public GameMgr Gm;
 		public PlayerSpawner PlayerSpawner;
-		public Mother Goblins, Boss, Allies, Rivals, Wave, Stones, Guard;
+		public Mother Goblins, Boss, Allies, Rivals, Wave, Stones;
 		public Trigger GoblinWatchZone, GoblinZone, BossZone, BoxZone, PickerZone, AllyZone, RivalZone, WaveZone, DoorZone;
 		public MonsterSpawner[] GoblinSpawners;
 		public BossSpawner BossSpawner;
-		public MonsterSpawner Minion, GuardSpawner;
+		public MonsterSpawner Minion;
 		public ItemSpawner Box;
 		public QuestCompanionSpawner Companion;
 		public CorruptSpawner Rival;
@@ -325,10 +325,10 @@ public static class QuestCommand
 		Scene.DoorZone = Zone(Root("DoorTrigger", new Vector3(0f, 0f, 64f)).gameObject, 4f);
 		// a dragon of another group waits beside the boss's zone from when the player reaches the door
 		GameObject guard = Root("Mother_Guard", new Vector3(14f, 0f, 92f));
-		Scene.Guard = guard.AddComponent<Mother>();
-		Scene.GuardSpawner = Spawner<MonsterSpawner>(guard, "GuardSpawner", Vector3.zero);
-		Scene.GuardSpawner.monster_index = new int[] { 2001, 2002, 2003, 2004 };
-		Scene.DoorZone.InTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnOpen"), Bind(Scene.GuardSpawner, "OnWait") };
+		guard.AddComponent<Mother>();
+		MonsterSpawner guardSpawner = Spawner<MonsterSpawner>(guard, "GuardSpawner", Vector3.zero);
+		guardSpawner.monster_index = new int[] { 2001, 2002, 2003, 2004 };
+		Scene.DoorZone.InTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnOpen"), Bind(guardSpawner, "OnWait") };
 		Scene.DoorZone.OutTrigger = new ComponentBinding[] { Bind(Scene.Door, "OnClose") };
 
 		GameObject tomb = Prefabs.Breakable<CrackTombstoneController>("CrackTombstone");
@@ -425,7 +425,8 @@ public static class QuestCommand
 		}
 	}
 
-	// The part attack button: the player attacks the shown part; the attack's event fires the part action.
+	// The part attack button: the player attacks the shown part, and the part action is fired as the part attack
+	// state's event would.
 	static void PartAttack(MoveController owner)
 	{
 		foreach (BreakablePart part in owner.GetComponentsInChildren<BreakablePart>())
