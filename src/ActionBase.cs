@@ -79,7 +79,7 @@ namespace Ire
 		protected virtual void Act()
 		{
 			// A null victims list makes OnHit ignore every collider.
-			if (target_Layers > 0)
+			if (target_Layers != 0)
 			{
 				victims = new List<GameObject>();
 			}

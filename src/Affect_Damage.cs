@@ -274,6 +274,12 @@ public override void Copy(Affect info)
 	Affect_Damage copy = info as Affect_Damage;
 	if (copy != null) {
 		base.Copy(copy);
+		tryGuard = copy.tryGuard;
+		guardLevel = copy.guardLevel;
+		stabilityDamage = copy.stabilityDamage;
+		isCritical = copy.isCritical;
+		isSuperCombo = copy.isSuperCombo;
+		isEvaded = copy.isEvaded;
 		physicalDamage = copy.physicalDamage;
 		groggyDamage = copy.groggyDamage;
 		for (int i = 0; i < abnormalDamage.Length; ++i)

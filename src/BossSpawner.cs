@@ -51,7 +51,7 @@ public class BossSpawner : MonsterSpawner
             return;
         }
 
-        DropItem drop = DropItem.CreateObject(cachedPosition);
+        DropItem drop = DropItem.CreateObject(pos);
         drop.Init(items);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -776,8 +777,8 @@ namespace Ire
 			string[] args = param.Split(',');
 			if (args.Length == 2)
 			{
-				float anim = System.Convert.ToSingle(args[0]);
-				float time = System.Convert.ToSingle(args[1]);
+				float anim = System.Convert.ToSingle(args[0], CultureInfo.InvariantCulture);
+				float time = System.Convert.ToSingle(args[1], CultureInfo.InvariantCulture);
 				this.owner.ZoomInCamera(anim, time);
 			}
 			else
@@ -792,7 +793,7 @@ namespace Ire
 			string[] args = param.Split(',');
 			if (args.Length == 1)
 			{
-				float anim = System.Convert.ToSingle(args[0]);
+				float anim = System.Convert.ToSingle(args[0], CultureInfo.InvariantCulture);
 				this.owner.ZoomOutCamera(anim);
 			}
 			else
@@ -1197,9 +1198,10 @@ namespace Ire
 						Transform obj = this.CreateParticle(prefab, dummy_name, is_attach);
 						if (obj != null)
 						{
-							// Dictionary.Add throws when a particle of the same name is already in
-							// charge, so each StartParticle name must be paired with an
-							// EndParticle call or a state change before it is started again.
+							// A particle of the same name still in charge is ended first, so the
+							// new one takes its place.
+							if (this.particleInCharge.ContainsKey(particle_name))
+								this.EndParticle(particle_name);
 							this.particleInCharge.Add(particle_name, obj);	// add to charge of control auto destruction
 
 							ObjectDestructor destructor = obj.GetComponent<ObjectDestructor>();
@@ -1314,9 +1316,9 @@ namespace Ire
 			if (args.Length == 3)
 			{
 				Vector3 move = Vector3.zero;
-				move.x = System.Convert.ToSingle(args[0]);
-				move.y = System.Convert.ToSingle(args[1]);
-				move.z = System.Convert.ToSingle(args[2]);
+				move.x = System.Convert.ToSingle(args[0], CultureInfo.InvariantCulture);
+				move.y = System.Convert.ToSingle(args[1], CultureInfo.InvariantCulture);
+				move.z = System.Convert.ToSingle(args[2], CultureInfo.InvariantCulture);
 
 				// The offset is in the owner's local space. For example, "0,0,1" moves one unit
 				// forward along the owner's facing.

@@ -21,11 +21,13 @@ namespace Ire {
 				return;
 
 			GameCore.LogDebug("start to fetch games!");
-			// The receiver is overwritten, and both handlers are added on every call. Each handler
-			// removes itself when it fires.
+			// The receiver is overwritten, and each handler is subscribed once however often this is
+			// called. Each handler removes itself when it fires.
 			onFetched = receiver;
 			//subscribe to success and fail event
+			GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded -= ActionAvailableGameSavesLoaded;
 			GooglePlaySavedGamesManager.ActionAvailableGameSavesLoaded += ActionAvailableGameSavesLoaded;
+			GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
 			GooglePlaySavedGamesManager.ActionGameSaveLoaded += ActionGameSaveLoaded;
 			//call usefull method
 			SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadAvailableSavedGames();
@@ -49,11 +51,13 @@ namespace Ire {
 					GP_SnapshotMeta meta = SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.AvailableGameSaves[0];
 					SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>.Instance.LoadSpanshotByName(meta.Title);
 				} else {
+					GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
 					onFetched(null);
 					onFetched = null;
 				}
 			} else {
 				GameCore.LogDebug("Fail, Available Game Saves Load failed");
+				GooglePlaySavedGamesManager.ActionGameSaveLoaded -= ActionGameSaveLoaded;
 				onFetched(null);
 				onFetched = null;
 			}
@@ -126,8 +130,9 @@ namespace Ire {
 			
 			string file_name = "UserData";
 
-			// Subscribed before CreateNewSnapshot, so a result raised during that call is still
+			// Subscribed once, before CreateNewSnapshot, so a result raised during that call is still
 			// handled.
+			GooglePlaySavedGamesManager.ActionGameSaveResult -= HandleActionGameSaved;
 			GooglePlaySavedGamesManager.ActionGameSaveResult += HandleActionGameSaved;
 			long _playTime = 0;
 			SaveFileInfo _info = SaveDataMgr.GetSaveFileInfo( data );

@@ -31,13 +31,13 @@ public class CompanionSpawner : PlayerBaseSpawner
         base.Init();
 
         GameMgr gm = Util.GetGameManager();
-        // Difficulty 1 to 4 maps to slots 0 to 3. Slot value 0 removes the whole Picker object at
-        // once, so this companion never appears at that difficulty.
+        // Difficulty 1 to 4 maps to slots 0 to 3. Slot value 0 removes the whole Picker object (or
+        // this spawner when it has none) at once, so this companion never appears at that difficulty.
         int player_index = companion[gm.QuestLevel-1];
         if (player_index == 0)
         {
             Picker picker = GetComponentInParent<Picker>();
-            DestroyImmediate(picker.gameObject);
+            DestroyImmediate(picker != null ? picker.gameObject : gameObject);
             return;
         }
         

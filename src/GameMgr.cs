@@ -157,6 +157,11 @@ namespace Ire
 
         protected void Awake()
         {
+            if (playerSpawner == null)
+            {
+                playerSpawner = FindObjectOfType<PlayerSpawner>();
+            }
+
             if (GameCore.IsInitialized)
                 this.questLevel = Player.Instance.PlayRounds;
 
@@ -494,6 +499,10 @@ namespace Ire
 
         public void Resume()
         {
+            // Only a paused quest resumes; WaitStart and End, which Pause refuses, stay as they are.
+            if (curProcess != GameProcess.Pause)
+                return;
+
             GameCore.LogDebug("ResumeQuest");
 
             if (curCutScene == null)
@@ -1089,7 +1098,7 @@ namespace Ire
                 // which is what lets ShowMeTheWay build a new one.
                 LTDescr descr = LeanTween.moveSpline(indicator, toDestinationPath.ToArray(), 20);
                 descr.speed = 20;
-                descr.setOnComplete(EndIndicator);
+                descr.setOnComplete(() => { Destroy(indicator); EndIndicator(); });
                 GameCore.LogDebug(this, "ShowIndicator " + Time.time);
             }
             else

@@ -25,6 +25,8 @@ namespace Ire
 		/// Shared by all MonsterSpawners, so spawns across the level run in request order.
 		/// </summary>
 		protected static Queue<SpawnDelegate> spawnQueue=new Queue<SpawnDelegate>();
+		// The frame of the last dequeue; a coroutine started in the same burst waits past it.
+		protected static int dequeuedFrame=-1;
 
 		public override void Init()
 		{
@@ -168,7 +170,11 @@ namespace Ire
 		
 		protected static IEnumerator DeQueueSpawn()
 		{
-			// Each run spawns at most one queued entry.
+			// Each run spawns at most one queued entry, and only one entry is taken per frame.
+			while(dequeuedFrame==Time.frameCount) {
+				yield return 0;
+			}
+			dequeuedFrame=Time.frameCount;
 			if(spawnQueue.Count>0) {
 				SpawnDelegate spawn=spawnQueue.Dequeue();
 				spawn();

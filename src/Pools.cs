@@ -318,6 +318,7 @@ namespace Ire
                 else
                 {
                     GameCore.LogError("add particle pool fail " + prefab.name);
+                    return null;
                 }
                 break;
                 
@@ -379,7 +380,7 @@ namespace Ire
         {
             if(uiPool!=null)
             {
-                uiPool.Despawn(instance.transform, instance.transform);
+                uiPool.Despawn(instance.transform, uiPool.transform);
             }
             else
             {

@@ -127,7 +127,10 @@ namespace Ire
             {
                 string key = keys[i];
                 GameCore.LogWarning(Util.AppendString("***Exist not unloaded resource*** name : ", key, ", refrences : ", resources[key].references));
-                UnLoadResource(key);
+                while (resources.ContainsKey(key))
+                {
+                    UnLoadResource(key);
+                }
             }
 
             resources.Clear();
@@ -182,6 +185,7 @@ namespace Ire
                 {
                     GameCore.LogError(Util.AppendString(key, " bundle download error : ", www_bundle.error));
                 }
+                www_bundle.Dispose();
             }
         }
 
@@ -218,6 +222,7 @@ namespace Ire
 				{
 					GameCore.LogError(Util.AppendString(key, " bundle download error : ", www_bundle.error));
 				}
+				www_bundle.Dispose();
 			}
 		}
 

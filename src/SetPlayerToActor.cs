@@ -108,6 +108,7 @@ namespace Ire
                 Util.SetWeaponGradeEffect(weaponTransformR, sockStarIndex);
                 // Gauntlets move the right weapon under "G_Weapon_R". Zeroing the local position
                 // and rotation makes it sit exactly on that node.
+                if (weaponData != null)
                 switch (weaponData.Type)
                 {
                         case ItemType.Gauntlet:
@@ -138,6 +139,7 @@ namespace Ire
                 }
                 
                 // Both gauntlets and lances move the left weapon under "G_Weapon_L".
+                if (weaponData != null)
                 switch (weaponData.Type)
                 {
                 case ItemType.Gauntlet:

@@ -85,6 +85,11 @@ namespace Ire
             {
                 Init(spawner);
             }
+            else
+            {
+                // The prefab is shared by every spawner, and each spawner's pool must hold it too.
+                Pools.AddToParticlePool(spawner, particlePrefab);
+            }
 
             if (particlePrefab != null)
             {

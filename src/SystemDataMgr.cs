@@ -165,28 +165,36 @@ namespace Ire
 			string bundleName = "defaultdata.telrenix";
 
 			SystemData_Item data_item = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_Item") as SystemData_Item;
-			itemMgr.Initialize(data_item.data);
+			if (!itemMgr.Initialize(data_item.data))
+				return;
 
 			SystemData_Monster data_Monster = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_Monster") as SystemData_Monster;
-			monsterMgr.Initialize(data_Monster.data);
+			if (!monsterMgr.Initialize(data_Monster.data))
+				return;
 
 			SystemData_Player data_player = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_Player") as SystemData_Player;
-			playerMgr.Initialize(data_player.data);
+			if (!playerMgr.Initialize(data_player.data))
+				return;
 
 			SystemData_Skill data_skill = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_PlayerSkill") as SystemData_Skill;
-			playerSkillMgr.Initialize(data_skill.data);
+			if (!playerSkillMgr.Initialize(data_skill.data))
+				return;
 
 			SystemData_RandomSkill data_rskill = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_RandomSkill") as SystemData_RandomSkill;
-			randomSkillMgr.Initialize(data_rskill.data);
+			if (!randomSkillMgr.Initialize(data_rskill.data))
+				return;
 
 			SystemData_Popup data_popup = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_Popup") as SystemData_Popup;
-			popupMgr.Initialize(data_popup.data);
+			if (!popupMgr.Initialize(data_popup.data))
+				return;
 
 			SystemData_Quest data_quest = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_Quest") as SystemData_Quest;
-			questMgr.Initialize(data_quest.data);
+			if (!questMgr.Initialize(data_quest.data))
+				return;
 
 			SystemData_BoxDrop data_boxdrop = ResourcesMgr.GetAssetBundle(bundleName, "SystemData_BoxDrop") as SystemData_BoxDrop;
-			boxDropMgr.Initialize(data_boxdrop.data);
+			if (!boxDropMgr.Initialize(data_boxdrop.data))
+				return;
 
 			isDefaultInit = true;
         }

@@ -37,7 +37,7 @@ namespace Ire
             if(!other.CompareTag("Player")){ return; }
 
             
-            if(gm.IsSuspend)
+            if(gm != null && gm.IsSuspend)
             {
                 return;
             }

@@ -15,6 +15,8 @@ namespace Ire
         /// order.
         /// </summary>
         protected static Queue<SpawnDelegate> spawnQueue = new Queue<SpawnDelegate>();
+        // The frame of the last dequeue; a coroutine started in the same burst waits past it.
+        protected static int dequeuedFrame = -1;
 
         // 몬스터를 스폰시킬 프리팹
         protected GameObject monster_prefab;
@@ -102,11 +104,16 @@ namespace Ire
         }
 
         /// <summary>
-        /// Each started coroutine takes one queued spawn, so a burst of requests creates one
-        /// monster per call.
+        /// Each started coroutine takes one queued spawn, at most one per frame, so a burst of
+        /// requests creates one monster per frame.
         /// </summary>
         protected static IEnumerator DeQueueSpawn()
         {
+            while (dequeuedFrame == Time.frameCount)
+            {
+                yield return 0;
+            }
+            dequeuedFrame = Time.frameCount;
             if (spawnQueue.Count > 0)
             {
                 SpawnDelegate spawn = spawnQueue.Dequeue();

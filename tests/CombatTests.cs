@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Ire;
 using UnityEngine;
 using Xunit;
@@ -521,6 +522,35 @@ public class CombatTests
 		Assert.Equal(820f, enemy.HP.health);
 		Assert.Equal(1000f, ally.HP.health);
 		Assert.Equal(120f, stoneHP.health);
+
+		// a project without the "breakable" layer: the enemy is still hit
+		ProjectSettings.SetLayers("Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+			"ground", "wall", "trigger", "projectile", "dummy", "", "actor_shadows", "player", "monster");
+		a.CreateAction(ActionData(ActionType.Alone, Target.ToEnemy, 1, 0f));
+		EngineLoop.Run(3, Frame);
+		Assert.Equal(640f, enemy.HP.health);
+	}
+
+	[Fact]
+	public void A_Move_event_reads_its_numbers_the_same_whatever_the_device_locale()
+	{
+		Fresh();
+		MonsterController g = Goblin(Vector3.zero, 0f, TeamType.Red);
+		g.mecanimEventData.Add(g.CharacterAnimation.animator.runtimeAnimatorController, "Base Layer.Wait", 0.1f, "Move", "0,0,1.5");
+		MecanimEventManager.SetEventDataSource(g.mecanimEventData);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			g.CharacterAnimation.PlayAnimation("Wait");
+			EngineLoop.Run(30, Frame);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		// 1.5 units a second from the event on, for less than a second
+		Assert.InRange(g.CachedTransform.position.z, 1.2f, 1.5f);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using Ire;
 using UnityEngine;
 using Xunit;
@@ -6,6 +7,12 @@ using Xunit;
 [Collection("World")]
 public class PoolsTests
 {
+	// a character without actions or animation, so it has no particle pool until something adds one
+	static MonsterController NoActions()
+	{
+		return new GameObject("Bare").AddComponent<MonsterController>();
+	}
+
 	[Fact]
 	public void D3_monsters_and_an_owners_effects_are_reused_from_their_pools()
 	{
@@ -31,6 +38,24 @@ public class PoolsTests
 		Pools.Despawn(spark);
 		Assert.False(Pools.IsSpawned(spark));
 		Assert.Same(spark, Pools.SpawnParticle(owner, effect, Vector3.one, Quaternion.identity));
+
+		// an owner with no pool of its own gets nothing, and no exception
+		Assert.Null(Pools.SpawnParticle(NoActions(), effect, Vector3.one, Quaternion.identity));
+	}
+
+	[Fact]
+	public void A_skill_effect_is_shown_for_every_spawner_though_its_prefab_is_loaded_once()
+	{
+		CombatTests.Fresh();
+		Pools.Initialize();
+		SDataSkill buff = SystemDataMgr.Instance.PlayerSkillMgr.dataList.Values.SelectMany(l => l).First(s => s.EffectName != string.Empty);
+		MonsterController first = NoActions();
+		MonsterController second = NoActions();
+
+		Assert.NotNull(buff.ShowParticleEffect(first));
+		GameObject fx = buff.ShowParticleEffect(second);
+		Assert.NotNull(fx);
+		Assert.Same(second.CachedTransform, fx.transform.parent);
 	}
 
 	[Fact]

@@ -98,6 +98,33 @@ public class QuestTests : IDisposable
 	}
 
 	[Fact]
+	public void Q1_A_GameMgr_whose_spawner_field_is_unset_finds_the_scene_spawner_in_Awake()
+	{
+		Load(1, s => s.Gm.playerSpawner = null);
+
+		Assert.Same(S.PlayerSpawner, Gm.playerSpawner);
+		Assert.Equal(GameMgr.GameProcess.WaitStart, Gm.CurProcess);
+		Assert.Equal(7, Player.Instance.InvenMgr.GetEquippedItems().Count());
+		Assert.NotNull(S.CutScenes[0].transform.FindRecursively("Player").GetComponent<SetPlayerToActor>());
+	}
+
+	[Fact]
+	public void A_cut_scene_actor_takes_the_player_even_when_the_weapon_is_not_in_the_item_data()
+	{
+		Load();
+		S.PlayerSpawner.weapon = 99999;
+		GameObject actor = new GameObject("Player");
+		actor.SetActive(false);
+		actor.AddComponent<Animator>();
+		new GameObject("Weapon_R").transform.parent = actor.transform;
+		new GameObject("Weapon_L").transform.parent = actor.transform;
+		actor.AddComponent<SetPlayerToActor>().Init(Gm);
+
+		actor.SetActive(true);
+		Assert.DoesNotContain("NullReferenceException", Log());
+	}
+
+	[Fact]
 	public void Q2_PauseOnlyFromPlay_StopsTime_ResumeGoesBackToPlayOrWaitEnd_TipOnlyInFirstQuest()
 	{
 		Load();
@@ -196,8 +223,10 @@ public class QuestTests : IDisposable
 		MonsterController dragon = Spawned(S.BossSpawner);
 		BreakablePart head = new GameObject("Head").AddComponent<BreakablePart>();
 		head.part = BodyParts.Head;
+		head.transform.position = new Vector3(1f, 3f, 92f);
 		dragon.OnPart_Hit(head);
-		Assert.Contains("dropped at (0.0, 0.0, 90.0): 55001 x1", Log());
+		// the drop comes out where the part broke
+		Assert.Contains("dropped at (1.0, 3.0, 92.0): 55001 x1", Log());
 	}
 
 	[Fact]

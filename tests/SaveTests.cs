@@ -72,10 +72,15 @@ public class SaveTests
 		Assert.Null(fetched);
 
 		GooglePlayConnection.Instance.Connect();
+		// nothing uploaded yet: the receiver gets null, and the fetch leaves no handler behind
+		int calls = 0;
+		CloudMgr.Fetch(i => calls++);
+		Assert.Equal(1, calls);
 		CloudMgr.Upload(ok => uploaded = ok);
 		EngineLoop.Run(2, 0.1f);
 		Assert.True(uploaded);
-		CloudMgr.Fetch(i => fetched = i);
+		CloudMgr.Fetch(i => { fetched = i; calls++; });
+		Assert.Equal(2, calls);
 		Assert.Equal(7, fetched.Gem);
 		Assert.Equal(SaveDataMgr.GetUserData(), fetched.Data);
 	}

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		// stand-in only: host name -> "127.0.0.1:PORT"
 		public static Dictionary<string, string> HostMap = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -84,6 +84,9 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+
+		// Drops the downloaded bytes; a bundle already taken from it stays usable.
+		public void Dispose() { data = null; }
 	}
 
 	public class WWWForm
