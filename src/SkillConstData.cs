@@ -29,8 +29,8 @@ namespace Ire
         GameObject particlePrefab;
         
         /// <summary>
-        /// Runs only while the prefab is unset. A failed load leaves it null, so every later show
-        /// retries the load and logs again.
+        /// Loads the prefab only while it is unset, and adds it to the spawner's pool. A failed load
+        /// leaves it null, so every later show retries the load and logs again.
         /// </summary>
         void Init(MoveController spawner)
         {
@@ -81,15 +81,9 @@ namespace Ire
         /// </summary>
         public GameObject ShowParticleEffect(MoveController spawner)
         {
-            if (particlePrefab == null)
-            {
-                Init(spawner);
-            }
-            else
-            {
-                // The prefab is shared by every spawner, and each spawner's pool must hold it too.
-                Pools.AddToParticlePool(spawner, particlePrefab);
-            }
+            // Every show runs Init: the prefab is shared by all spawners, and each spawner's pool
+            // must hold it too.
+            Init(spawner);
 
             if (particlePrefab != null)
             {
