@@ -57,7 +57,7 @@ namespace Ire {
 		}
 
 		private static void OnAchievementUpdated(GP_AchievementResult result) {
-			GameCore.LogDebug("Achievment Updated: Id: " + result.achievementId + "\n status: " + ((GooglePlayResult)result).Message);
+			GameCore.LogDebug("Achievment Updated: Id: " + result.achievementId + "\n status: " + result.Message);
 		}
 
 		/// <summary>

@@ -89,7 +89,7 @@ public class ActorSpawner : MonsterBaseSpawner
     /// </summary>
     protected override void Pooling()
     {
-        spawned = (GameObject)GameObject.Instantiate(actor_prefab);
+        spawned = GameObject.Instantiate(actor_prefab);
         spawned.SetActive(true);
         actor_prefab = null;
         ActorController controller = spawned.GetComponent<ActorController>();

@@ -65,7 +65,7 @@ protected virtual void CalculateDamage()
 	float attack_power = creator.GetAttackPower() * (affectData.AttackRate * 0.0001f);
 	float defense_rate = 0.0f;
 	if (creator.Level < 400) {
-		defense_rate = target.GetDefensePower() * (1.15f - (float)creator.Level * 0.001f) / (((125f - (float)creator.Level * 0.25f) * creator.Level) + target.GetDefensePower() + (400 - creator.Level));
+		defense_rate = target.GetDefensePower() * (1.15f - creator.Level * 0.001f) / (((125f - creator.Level * 0.25f) * creator.Level) + target.GetDefensePower() + (400 - creator.Level));
 	}
 	else {
 		defense_rate = target.GetDefensePower() * 0.75f / (25 * creator.Level + target.GetDefensePower());
@@ -78,7 +78,7 @@ protected virtual void CalculateDamage()
 	float element_power = creator.GetElementPower() * (affectData.ElementRate * 0.0001f);
 	float element_resist = 0.0f;
 	if (creator.Level < 400) {
-		element_resist = target.GetElementResist(creator.ElementType) * (1.15f - (float)creator.Level * 0.001f) / (((125f - (float)creator.Level * 0.25f) * creator.Level) + target.GetElementResist(creator.ElementType) + (400 - creator.Level));
+		element_resist = target.GetElementResist(creator.ElementType) * (1.15f - creator.Level * 0.001f) / (((125f - creator.Level * 0.25f) * creator.Level) + target.GetElementResist(creator.ElementType) + (400 - creator.Level));
 	}
 	else {
 		element_resist = target.GetElementResist(creator.ElementType) * 0.75f / (25 * creator.Level + target.GetElementResist(creator.ElementType));
@@ -145,7 +145,7 @@ protected virtual void CalculateDamage()
 
 	// stability
 	if (affectData.Force > 0) {
-		stabilityDamage = creator.GetForce() + (float)affectData.Force;
+		stabilityDamage = creator.GetForce() + affectData.Force;
 		if (isSuperCombo)
 			stabilityDamage = stabilityDamage + stabilityDamage * 2f;
 	}

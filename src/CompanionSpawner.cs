@@ -155,7 +155,7 @@ public class CompanionSpawner : PlayerBaseSpawner
 
         GameCore.Assert(this, prefab != null, "Fail to load player prefab");
 
-        GameObject temp = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject temp = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         if (temp != null)
         {
             // Armour order here is upper, lower, head, gloves, boots, cape.

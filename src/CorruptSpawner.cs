@@ -123,7 +123,7 @@ namespace Ire
 
 			GameCore.Assert(this, o!=null, "Fail to load player prefab");
 			
-			GameObject go=Instantiate(o, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject go=Instantiate(o, Vector3.zero, Quaternion.identity);
 			if(go!=null) {
 				spawned=character.Combine(false, go, weapon, 
 				                                        upper, lower, head, gloves, boots, cape);
@@ -210,7 +210,7 @@ namespace Ire
 			SDataItem weaponItemData=SystemDataMgr.Instance.ItemMgr.Find(this.weapon, false);
 			
 			GameObject o=ResourcesMgr.LoadResource("Player/"+weaponItemData.Type+"/Dummy") as GameObject;
-			GameObject go=Instantiate(o, this.cachedPosition, this.cachedRotation) as GameObject;
+			GameObject go=Instantiate(o, this.cachedPosition, this.cachedRotation);
 			if(go!=null) {
 				// The cape is passed only when capes are visible.
 				if(GameCore.VisibleCape) {

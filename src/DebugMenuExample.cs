@@ -190,7 +190,7 @@ public class DebugMenuExample : MonoBehaviour
 				GUIDebugMenu debugMenuInner = GetComponent<GUIDebugMenu>();
 				if (null != debugMenuInner)
 				{
-					debugMenuInner.MenuToggleButton = ((bool)x) ? true : false;
+					debugMenuInner.MenuToggleButton = (bool)x;
 				}
 		    },
 		    ( entry ) =>

@@ -267,7 +267,7 @@ namespace Ire
 			if (baseOrb != null) {
 				baseOrb.gameObject.SetActive(false);
 				for (int i = 0; i < orb_count; ++i) {
-					Transform orb = (Transform)Object.Instantiate(baseOrb);
+					Transform orb = Object.Instantiate(baseOrb);
 					if (orb != null) {
 						orb.gameObject.SetActive(true);
 						orb.parent = t0;

@@ -190,7 +190,7 @@ namespace Ire
 
             if (explosivePrefab != null)
             {
-                Transform trans_explosive = Instantiate(explosivePrefab) as Transform;
+                Transform trans_explosive = Instantiate(explosivePrefab);
                 if (trans_explosive != null)
                 {
                     explosive = trans_explosive.GetComponent<Explosive>();
@@ -1076,7 +1076,7 @@ namespace Ire
                 return;
             }
 
-            GameObject indicator = Instantiate(indicatorPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject indicator = Instantiate(indicatorPrefab, Vector3.zero, Quaternion.identity);
             if(indicator != null)
             {
                 Vector3 pos = this.localPlayer.CachedTransform.position;

@@ -39,7 +39,7 @@ namespace Ire
 		
 		public override GameObject Spawn()
 		{
-			spawned=Instantiate(monster_prefab, transform.position, transform.rotation) as GameObject;
+			spawned=Instantiate(monster_prefab, transform.position, transform.rotation);
 			spawned.SetActive(true);
 			controller=spawned.GetComponent<MonsterController>();
 			

@@ -25,7 +25,7 @@ namespace Ire
         /// </summary>
         protected virtual void Pooling()
         {
-            spawned = GameObject.Instantiate(prefab) as GameObject;
+            spawned = GameObject.Instantiate(prefab);
             cachedSpawnedTransform = spawned.transform;
             cachedSpawnedTransform.parent = cachedTransform;
             cachedSpawnedTransform.position = cachedPosition;

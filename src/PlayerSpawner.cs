@@ -29,7 +29,7 @@ namespace Ire
                     // The source prefab is deactivated so the copy starts inactive until it is
                     // placed and enabled below.
                     original.SetActive(false);
-                    GameObject insatnce = GameObject.Instantiate(original, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject insatnce = GameObject.Instantiate(original, Vector3.zero, Quaternion.identity);
                     if (insatnce != null)
                     {
                         // 캐릭터 컨트롤러 리턴

@@ -273,7 +273,7 @@ namespace Ire
                 {
                     // With no particle root the effect is instantiated unpooled. Despawn destroys
                     // such objects for the same reason.
-                    GameObject go = Object.Instantiate(prefab, pos, rot) as GameObject;
+                    GameObject go = Object.Instantiate(prefab, pos, rot);
                     instance = go.transform;
                     instance.parent = null; //make sure no parent
                 }

@@ -28,7 +28,7 @@ namespace Ire
             // before the null check is reached.
             SDataItem weapon_item = SystemDataMgr.Instance.ItemMgr.Find(weapon, false);
             GameObject original = ResourcesMgr.LoadResource("Player/" + weapon_item.Type + "/Comrade") as GameObject;
-            GameObject instance = GameObject.Instantiate(original, cachedPosition, cachedRotation) as GameObject;
+            GameObject instance = GameObject.Instantiate(original, cachedPosition, cachedRotation);
             if (instance != null)
             {
                 spawned = character.Combine(true, instance, weapon, upper, lower, head, gloves, boots, cape);

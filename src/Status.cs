@@ -182,9 +182,8 @@ public class Status : MonoBehaviour{
 
     public void ShowAllBreakablePart()
     {   
-        bool v = true;
         // Callers must already be groggy; the check below still guards release builds.
-        GameCore.Assert(this, IsGroggy == v, "IsGroggy == true");
+        GameCore.Assert(this, IsGroggy == true, "IsGroggy == true");
         if (IsGroggy == false)
             return;
 

@@ -66,7 +66,7 @@ namespace Ire
         protected override void SpawnCoroutine()
         {
             GameCore.Assert(this, monster_prefab != null, "monsterPrefab!=null");
-            spawned = Pools.SpawnMonster(monster_prefab, cachedPosition, cachedRotation) as GameObject;
+            spawned = Pools.SpawnMonster(monster_prefab, cachedPosition, cachedRotation);
             if (spawned != null)
             {
                 cachedSpawnedTransform = spawned.transform;
