@@ -16,10 +16,10 @@ namespace Ire
 		public bool IsOn { get { return isOn; } }
 		public bool IsHostile { get { return hostile; } }
 
-		public void On(bool flag)
+		public void On(bool isHostile)
 		{
 			isOn = true;
-			hostile = flag;
+			hostile = isHostile;
 			Show(true);
 		}
 

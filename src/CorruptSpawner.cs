@@ -76,15 +76,15 @@ namespace Ire
 			boots=corrupt_data.Boots;
 			cape=0;
 
-			List<SDataItem> i=SystemDataMgr.Instance.NPCMgr.GetNPCItems(index);
-			if(i!=null) {
+			List<SDataItem> npc_items=SystemDataMgr.Instance.NPCMgr.GetNPCItems(index);
+			if(npc_items!=null) {
 				// Each NPC item becomes an inventory entry holding only its index, passed to
 				// SetCharacterInfo during pooling.
-				for(int k=i.Count, j=0; j<k; j++) {
-					SDataItem item=i[j];
-					InventoryData id=new InventoryData();
-					id.item_index=item.Index;
-					items.Add(id);
+				for(int k=npc_items.Count, j=0; j<k; j++) {
+					SDataItem item=npc_items[j];
+					InventoryData inv=new InventoryData();
+					inv.item_index=item.Index;
+					items.Add(inv);
 				}
 			}
 

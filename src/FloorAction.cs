@@ -15,10 +15,10 @@ namespace Ire
 
 		public void PutOnGround(Vector3 pos)
 		{
-			Vector3 pos2 = Util.GetGroundContact(pos);
+			Vector3 groundPos = Util.GetGroundContact(pos);
 			// Lifts 0.2 above the contact point, so ground at y 1.0 places the action at 1.2.
-			pos2.y += 0.2f;
-			cachedTransform.position = pos2;
+			groundPos.y += 0.2f;
+			cachedTransform.position = groundPos;
 		}
 	}
 }

@@ -586,18 +586,18 @@ namespace Ire
                     curProcess = GameProcess.WaitEnd;
                 }
                 //보스 종류가 남은 종족이 있는 지 체크해서 없으먼 해당 종족으 ㅣ패배 모션을 한다.
-                bool still_alive = true;
+                bool tribe_defeated = true;
 
                 for (int cnt = key_mothers.Count, i = 0; i < cnt; ++i)
                 {
                     Mother key_mother = key_mothers[i];
                     if (key_mother.Tribe == mother.Tribe)
                     {
-                        still_alive = false;
+                        tribe_defeated = false;
                     }
                 }
 
-                if (still_alive)
+                if (tribe_defeated)
                 {
                     for (int cnt = enemies.Count, i = 0; i < cnt; ++i)
                     {
@@ -1145,11 +1145,11 @@ namespace Ire
             Vector3 relativeHeroPosition = respawnPos;
 
             RaycastHit hit;
-            int playerMask = 1 << LayerMask.NameToLayer("ground");
+            int groundMask = 1 << LayerMask.NameToLayer("ground");
             // Casts down at most 20 units onto the "ground" layer and places the spawner 0.1 above
             // the hit so the hero does not start inside the terrain; with no hit the stored point
             // is used unchanged.
-            if (Physics.Raycast(relativeHeroPosition, -Vector3.up, out hit, 20, playerMask))
+            if (Physics.Raycast(relativeHeroPosition, -Vector3.up, out hit, 20, groundMask))
             {
                 Vector3 p = hit.point;
                 p.y += 0.1f;

@@ -17,18 +17,18 @@ namespace Ire
 			GameCore.Assert(this, actionData.Angle > 0, "actionData.Angle > 0");
 			targetController = target;
 			Vector3 start = cachedTransform.position;
-			Vector3 pos2 = Vector3.zero;
+			Vector3 targetPos = Vector3.zero;
 			if (targetController != null)
 			{
-				pos2 = targetController.CachedTransform.position;
+				targetPos = targetController.CachedTransform.position;
 			}
 			else
 			{
-				pos2 = cachedTransform.position + cachedTransform.forward * action_data.Distance;
+				targetPos = cachedTransform.position + cachedTransform.forward * action_data.Distance;
 			}
 			// Starts toward the target's transform position, or straight ahead by Distance when
 			// there is no target.
-			curDir = pos2 - start;
+			curDir = targetPos - start;
 			curDir.Normalize();
 			mileage = 0f;
 			if (GetComponent<Rigidbody>() != null)
@@ -41,16 +41,16 @@ namespace Ire
 		void FixedUpdate()
 		{
 			Vector3 start = cachedTransform.position;
-			Vector3 pos2 = Vector3.zero;
+			Vector3 targetPos = Vector3.zero;
 			if (targetController != null)
 			{
-				pos2 = targetController.GetCenter();
+				targetPos = targetController.GetCenter();
 			}
 			else
 			{
-				pos2 = transform.position + transform.forward * actionData.Distance;
+				targetPos = transform.position + transform.forward * actionData.Distance;
 			}
-			Vector3 dir = pos2 - start;
+			Vector3 dir = targetPos - start;
 			dir.Normalize();
 			// Angle divides the steering term, so a larger value turns more slowly; for example,
 			// Angle 10 adds a tenth of (curDir + dir).

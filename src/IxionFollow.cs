@@ -29,10 +29,10 @@ public class IxionFollow : MecanimBehaviour {
         // With the target ahead, the turn follows the cross product's sign and size; behind, it
         // clamps to a full ±1 turn.
         states["Direction"] = () => {
-            var a = avatar.rootRotation * Vector3.forward;
-            var b = (TargetObj.position - transform.position).normalized;
+            var facing = avatar.rootRotation * Vector3.forward;
+            var toTarget = (TargetObj.position - transform.position).normalized;
             return new FloatDamping {
-                value = Vector3.Dot(a, b) > 0 ? Vector3.Cross(a, b).y : (Vector3.Cross(a, b).y > 0 ? 1 : -1),
+                value = Vector3.Dot(facing, toTarget) > 0 ? Vector3.Cross(facing, toTarget).y : (Vector3.Cross(facing, toTarget).y > 0 ? 1 : -1),
                 damping = DirectionDampTime
             };
         };

@@ -97,7 +97,7 @@ namespace Ire
 			Transform boneTransform = Util.FindRecursively(parent, "Bip001");
 			if (boneTransform != null)
 			{
-				float maxValue = float.MaxValue;
+				float closestDistance = float.MaxValue;
 				Transform closestBone = boneTransform;
 				Vector3 center = collider.bounds.center;
 				Transform[] transforms = boneTransform.GetComponentsInChildren<Transform>();
@@ -114,9 +114,9 @@ namespace Ire
 					}
 					// Squared distance is enough for picking the nearest bone.
 					float distance = (t.position - center).sqrMagnitude;
-					if (distance < maxValue)
+					if (distance < closestDistance)
 					{
-						maxValue = distance;
+						closestDistance = distance;
 						closestBone = t;
 					}
 				}

@@ -51,13 +51,13 @@ namespace Ire
 			boots=npc_data.Boots;
 			cape=0;
 
-			List<SDataItem> i=SystemDataMgr.Instance.NPCMgr.GetNPCItems(index);
-			if(i!=null) {
-				for(int k=i.Count, j=0; j<k; j++) {
-					SDataItem item=i[j];
-					InventoryData id=new InventoryData();
-					id.item_index=item.Index;
-					items.Add(id);
+			List<SDataItem> npc_items=SystemDataMgr.Instance.NPCMgr.GetNPCItems(index);
+			if(npc_items!=null) {
+				for(int k=npc_items.Count, j=0; j<k; j++) {
+					SDataItem item=npc_items[j];
+					InventoryData inv=new InventoryData();
+					inv.item_index=item.Index;
+					items.Add(inv);
 				}
 			}
 			

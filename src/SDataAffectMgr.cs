@@ -28,9 +28,9 @@ public class SDataAffectMgr
 
 	public void Clear()
 	{
-		foreach( SDataAffect list in dataList.Values )
+		foreach( SDataAffect sdata in dataList.Values )
 		{
-			list.Clear();
+			sdata.Clear();
 		}
 		dataList.Clear();
 	}

@@ -14,20 +14,20 @@ public class SDataBoxDropMgr
 	{
 		for( int i = 0, max = array.Length; i < max; ++i )
 		{
-			SDataBoxDrop newAction = array[i];
+			SDataBoxDrop newDrop = array[i];
 			List<SDataBoxDrop> newList = null;
 
-			if( dataList.ContainsKey(newAction.BoxIndex) )
+			if( dataList.ContainsKey(newDrop.BoxIndex) )
 			{
-				newList = dataList[ newAction.BoxIndex ];
-				newList.Add( newAction );
+				newList = dataList[ newDrop.BoxIndex ];
+				newList.Add( newDrop );
 			}
 			else
 			{
 				newList = new List<SDataBoxDrop>();
-				newList.Add( newAction );
+				newList.Add( newDrop );
 
-				dataList.Add( newAction.BoxIndex, newList );
+				dataList.Add( newDrop.BoxIndex, newList );
 			}
 		}
 		return true;

@@ -28,9 +28,9 @@ namespace Ire
 			{
 				return Vector3.zero;
 			}
-			float a = angle * Mathf.Deg2Rad;
-			float cos = Mathf.Cos(a);
-			float denom = 2.0f * cos * cos * (distance * Mathf.Tan(a) - height);
+			float radians = angle * Mathf.Deg2Rad;
+			float cos = Mathf.Cos(radians);
+			float denom = 2.0f * cos * cos * (distance * Mathf.Tan(radians) - height);
 			float speed;
 			if (denom > 0.0f)
 			{
@@ -38,9 +38,9 @@ namespace Ire
 			}
 			else
 			{
-				speed = Mathf.Sqrt(Gravity * distance / Mathf.Max(Mathf.Sin(2.0f * a), 0.01f));
+				speed = Mathf.Sqrt(Gravity * distance / Mathf.Max(Mathf.Sin(2.0f * radians), 0.01f));
 			}
-			return dir.normalized * (speed * cos) + Vector3.up * (speed * Mathf.Sin(a));
+			return dir.normalized * (speed * cos) + Vector3.up * (speed * Mathf.Sin(radians));
 		}
 
 		/// <summary>
