@@ -27,10 +27,14 @@ namespace Ire
 		public void ClearChild()
 		{
 			Transform t = transform;
+			// Destruction is deferred, so the captured count and the indices stay valid for the
+			// whole loop.
 			int count = t.childCount;
 			for (int i = 0; i < count; ++i) {
 				DestroyObject(t.GetChild(i).gameObject);
 			}
+			// Unparenting right away empties childCount at once instead of waiting for the
+			// deferred destroys.
 			t.DetachChildren();
 		}
 
@@ -42,19 +46,13 @@ namespace Ire
 
 	public class Projectile : Dummy
 	{
-		/// <summary>
-		/// Clones are stacked at the group's origin; Orb.Init then spreads each one along a random
-		/// horizontal direction.
-		/// </summary>
 		public override void Init(MoveController owner)
 		{
-			// Pickup delay grows with the index, so orbs start flying to the target one after
-			// another: the fourth orb (i = 3) waits 0.3 s longer than the first.
 			base.Init(owner);
 
+			// This replaces the layer set by the base Init; the collider stays disabled until On.
 			gameObject.layer = LayerMask.NameToLayer("projectile");
 
-			// Each orb carries an equal share: an amount of 30 over 5 orbs gives 6 per pickup.
 			if (GetComponent<Collider>() != null) {
                 GetComponent<Collider>().isTrigger = true;
 			}
@@ -65,6 +63,7 @@ namespace Ire
 
 		public void On()
 		{
+			// The early return keeps repeated calls from adding a second Rigidbody.
 			if (GetComponent<Collider>().enabled) {
 				return;
 			}
@@ -74,6 +73,8 @@ namespace Ire
             if(body != null)
             {
                 body.mass = 1f;
+                // A kinematic body lets the trigger collider report contacts without physics
+                // moving the projectile.
                 body.isKinematic = true;
                 body.interpolation = RigidbodyInterpolation.None;
             }
@@ -138,13 +139,9 @@ namespace Ire
 		public void Init(Orbs orbs, Vector3 forward, MoveController target, float delay)
 		{
 			targetController = target;
-			// Destruction is deferred, so the captured count and the indices stay valid for the
-			// whole loop.
 			parent_orbs = orbs;
 			delayPickup = delay;
 			cachedTransform = transform;
-			// Unparenting right away empties childCount at once instead of waiting for the
-			// deferred destroys.
 			cachedTransform.forward = forward;
 
 			Play();
@@ -160,17 +157,11 @@ namespace Ire
 							if (GetComponent<Rigidbody>() != null) {
 								GetComponent<Rigidbody>().isKinematic = true;
 							}
-							// This replaces the layer set by the base Init; the collider stays
-							// disabled until On.
 							state = State.Idle;
 						}
 						delaySet = 0.0f;
 					}
-					// Only this point onwards is frame-rate dependent: speed starts at 0.1 and
-					// gains 0.5 every frame, not every second.
 					break;
-				// The orb homes on a point 0.5 above the target and is collected once within 1.5
-				// units of it.
 				case State.Idle:
 					delayPickup -= Time.deltaTime;
 					if (delayPickup <= 0.0f) {
@@ -178,20 +169,21 @@ namespace Ire
 							speed = 0.1f;
 							state = State.Pull;
 						}
-						// The early return keeps repeated calls from adding a second Rigidbody.
 						delayPickup = 0.0f;
 					}
 					break;
 				case State.Pull:
 					{
+						// The orb homes on a point 0.5 above the target and is collected once within
+						// 1.5 units of it.
 						Vector3 target_pos = targetController.CachedTransform.position;
 						target_pos.y += 0.5f;
 						Vector3 vec = target_pos - cachedTransform.position;
 						if (vec.sqrMagnitude > minimumDistance*minimumDistance) {
-							// A kinematic body lets the trigger collider report contacts without
-							// physics moving the projectile.
 							Vector3 move = vec.normalized * speed * Time.deltaTime;
 							cachedTransform.position += move;
+							// Only this point onwards is frame-rate dependent: speed starts at 0.1 and
+							// gains 0.5 every frame, not every second.
 							speed += accel;
 						}
 						else {
@@ -211,8 +203,6 @@ namespace Ire
 				Vector3 vel = Vector3.zero;
 				Vector3 target=Util.GetGroundContact(cachedTransform.position+cachedTransform.forward*Random.Range(2.0f,4.0f));
 
-				// Set lasts for the computed flight time, so the body turns kinematic roughly as
-				// the orb lands and it then stays put.
 				target.y += 0.3f;
 
 				float angle = 15.0f;
@@ -230,6 +220,8 @@ namespace Ire
 					GetComponent<Rigidbody>().velocity = vel;
 				}
 
+				// Set lasts for the computed flight time, so the body turns kinematic roughly as
+				// the orb lands and it then stays put.
 				delaySet=trajectoryHelper.TimeToReachTarget(vel, angle, cachedTransform.position.y, target.y);
 			}
 			state = State.Set;
@@ -262,6 +254,8 @@ namespace Ire
 
 			targetController = target;
 
+			// Clones are stacked at the group's origin; Orb.Init then spreads each one along a random
+			// horizontal direction.
 			Transform t0 = transform;
 			Transform baseOrb = t0.GetChild(0);
 			if (baseOrb != null) {
@@ -282,10 +276,13 @@ namespace Ire
 			for (int i = 0; i < children.Length; ++i) {
 				Orb orb = children[i];
 				Vector3 dir = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0) * forward;
+				// Pickup delay grows with the index, so orbs start flying to the target one after
+				// another: the fourth orb (i = 3) waits 0.3 s longer than the first.
 				orb.Init(this, dir, target,0.1f*i);
 				orbs.Add(orb);
 			}
 
+			// Each orb carries an equal share: an amount of 30 over 5 orbs gives 6 per pickup.
 			amount_per_orb = amount / orb_count;
 		}
 

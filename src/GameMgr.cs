@@ -402,9 +402,9 @@ namespace Ire
         protected IEnumerator SuccessQuest()
         {
             GameCore.LogDebug("Success NormalQuest");
+            curProcess = GameProcess.WaitEnd;
             // The one second delay lets the final kill play out before the success tip, music and
             // report.
-            curProcess = GameProcess.WaitEnd;
             yield return new WaitForSeconds(1f);
             OnSuccessNormalQuest();
         }
@@ -668,9 +668,9 @@ namespace Ire
 
         public void ExitQuest(bool is_ok = false)
         {
+            // is_ok true reloads for a retry; false advances to the next quest.
             if (is_ok)
             {
-                // is_ok true reloads for a retry; false advances to the next quest.
                 OnRetryQuest();
             }
             else
